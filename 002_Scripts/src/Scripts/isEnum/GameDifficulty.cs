@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[System.Serializable]
+public enum GameDifficulty
+{
+	Easy				= 0,
+	Normal				,
+	Hard				,
+	Survival
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public enum PlatformType
+{
+	None				= 0,
+	Flat				,
+	SlopeDown			,
+	SlopeUp				,
+	All
+}

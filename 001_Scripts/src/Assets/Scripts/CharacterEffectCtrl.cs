@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public partial class CharacterEffectCtrl : MonoBehaviour {
+	public Texture bubbleTexture;
 	// Use this for initialization
 	
 	void Start () {

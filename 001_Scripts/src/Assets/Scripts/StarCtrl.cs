@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public partial class StarCtrl : MonoBehaviour {
+	public Texture[] numTexture;
 
 	// Use this for initialization
 	void Start () {

@@ -803,6 +803,11 @@ public partial class PlatformerController : MonoBehaviour
 		movement.verticalSpeed = Mathf.Max(movement.verticalSpeed, -movement.maxFallSpeed);
 	}
 
+	public virtual void ShowBubble(bool show) {
+		getHighesetFlag = show;
+		fxInAir.renderer.enabled = show;
+	}
+
 	float CalculateJumpVerticalSpeed(float targetJumpHeight) {
 		return Mathf.Sqrt(2 * targetJumpHeight * movement.gravity);
 	}

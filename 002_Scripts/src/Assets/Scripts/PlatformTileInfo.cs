@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class PlatformTileInfo
+{
+	public PlatformType type;
+	public Vector2 pos;
+}

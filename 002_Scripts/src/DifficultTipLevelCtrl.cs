@@ -422,7 +422,7 @@ public class DifficultTipLevelCtrl : MonoBehaviour
             .GetComponent(typeof(AnimPlane)) as AnimPlane)
             .SetEnabled(true);
         StageMenu.haveSetTip = false;
-        layout.canTouch = true;
+        if (layout != null) layout.canTouch = true;
     }
 
     private void ADNo()

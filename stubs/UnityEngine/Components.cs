@@ -107,8 +107,11 @@ namespace UnityEngine
 			return playing != null;
 		}
 		public void Stop() { playing = null; }
+		bool autoPlayed;
 		internal void Tick()
 		{
+			// as Unity: with playAutomatically the default clip starts when the object first runs
+			if (!autoPlayed && enabled) { autoPlayed = true; if (playAutomatically && playing == null) Play(); }
 			if (playing == null || !enabled) return;
 			float before = elapsed;
 			elapsed += Time.deltaTime;

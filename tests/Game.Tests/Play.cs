@@ -21,6 +21,7 @@ public static class Play
 	public static Host Restart(int scene)
 	{
 		PlayerPrefs.Reload();
+		Utils.ClearScreenEnter();
 		Engine.Errors.Clear();
 		AndroidPlugin.SetPaying(false);
 		AndroidPlugin.SetGranting(false);

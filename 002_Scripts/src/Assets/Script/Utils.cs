@@ -72,6 +72,11 @@ public static class Utils {
 		return screenEnter.TryGetValue(scene, out count) ? count : 0;
 	}
 
+	// a new run of the game counts from none again (the Player's tests restart it in one process)
+	public static void ClearScreenEnter() {
+		screenEnter.Clear();
+	}
+
 	/**********************************************
 	 * Sound
 	 **********************************************/

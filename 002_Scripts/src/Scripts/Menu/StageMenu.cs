@@ -82,6 +82,7 @@ public class StageMenu : MonoBehaviour{
 		if (timer != null)
 			timer.Reset();
 		nextScene = -1;
+		haveSetTip = false;
 		screenEffect.FlashOff("black", 0.5f);
 		selector.Shake(PlaneAnimShakeType.Circular, 2, (Random.value < 0.5f ? -1 : 1) * UnityEngine.Random.Range(30f, 40f));
 		

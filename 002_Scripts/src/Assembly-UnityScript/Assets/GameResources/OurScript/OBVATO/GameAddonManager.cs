@@ -68,7 +68,7 @@ public class GameAddonManager : UnityEngine.MonoBehaviour
 		if( gameLevel.status == GameLevelStatus.Complete )
 		{
 			if( gameLevel.dressUnlocked == 0 && curGameLevel==gameLevel
-				&& gameLogic.GetCurDress()==GameConstants.KDressItemIndian )
+				&& gameLogic != null && gameLogic.GetCurDress()==GameConstants.KDressItemIndian )
 			{
 				gameLevel.dressUnlocked = 1;
 				needSave = true;
@@ -88,7 +88,7 @@ public class GameAddonManager : UnityEngine.MonoBehaviour
 		if( gameLevel.status == GameLevelStatus.Complete )
 		{
 			if( gameLevel.dressUnlocked == 0 && curGameLevel==gameLevel
-				&& gameLogic.GetCurDress()==GameConstants.KDressItemDoctor )
+				&& gameLogic != null && gameLogic.GetCurDress()==GameConstants.KDressItemDoctor )
 			{
 				gameLevel.dressUnlocked = 1;
 				needSave = true;
@@ -108,7 +108,7 @@ public class GameAddonManager : UnityEngine.MonoBehaviour
 		if( gameLevel.status == GameLevelStatus.Complete )
 		{
 			if( gameLevel.dressUnlocked == 0 && curGameLevel==gameLevel
-				&& gameLogic.GetCurDress()==GameConstants.KDressItemAmerica )
+				&& gameLogic != null && gameLogic.GetCurDress()==GameConstants.KDressItemAmerica )
 			{
 				gameLevel.dressUnlocked = 1;
 				needSave = true;
@@ -128,7 +128,7 @@ public class GameAddonManager : UnityEngine.MonoBehaviour
 		if( gameLevel.status == GameLevelStatus.Complete )
 		{
 			if( gameLevel.dressUnlocked == 0 && curGameLevel==gameLevel
-				&& gameLogic.GetCurDress()==GameConstants.KDressItemChina )
+				&& gameLogic != null && gameLogic.GetCurDress()==GameConstants.KDressItemChina )
 			{
 				gameLevel.dressUnlocked = 1;
 				needSave = true;

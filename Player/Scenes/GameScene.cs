@@ -22,7 +22,7 @@ public static partial class Scenes
 		GameSettingManager settings = managers.AddComponent<GameSettingManager>();
 
 		// Screen items first: GameLogic.Awake hides the match info and the pause popup, which have woken by then.
-		GameObject screenItem = Obj("/Screen Item", 10, 3.5f, 0);
+		Obj("/Screen Item", 10, 3.5f, 0);
 		GameObject matchInfoGo = Obj("/Screen Item/Match Info");
 		matchInfoGo.AddComponent<Timer>();
 		MatchInfo matchInfo = matchInfoGo.AddComponent<MatchInfo>();
@@ -334,6 +334,11 @@ public static partial class Scenes
 		return go;
 	}
 
+	static void UIPlane(GameObject ui, string name, float x, float y)
+	{
+		Shown(Child(ui, name, x, y, 0), name.ToLower()).AddComponent<AnimPlane>();
+	}
+
 	// The complete popup: three buttons, score digits, stars, level number, bonus and high score planes.
 	static GameObject CompletePrefab(GameLevelManager levels)
 	{
@@ -342,14 +347,13 @@ public static partial class Scenes
 		go.AddComponent<Timer>();
 		GameObject ui = Child(go, "UI", 0, 0, 0);
 		ui.transform.localRotation = Quaternion.Euler(180, 0, 0);	// y down, as the AnimPlane callers count
-		string[] planes = { "Button 1", "Button 2", "Button 3", "High Score", "Bonus", "Level Num 1", "Level Num 2",
-			"Score Num 1", "Score Num 2", "Score Num 3", "Score Num 4", "Score Num 5", "Star 1", "Star 2", "Star 3" };
-		for (int i = 0; i < planes.Length; i++)
-		{
-			float x = i < 3 ? -3f + 3f * i : (i >= 7 && i < 12 ? -1.6f + 0.8f * (i - 7) : (i >= 12 ? -1.2f + 1.2f * (i - 12) : 0));
-			float y = i < 3 ? 1.8f : (i >= 7 && i < 12 ? 0 : (i >= 12 ? -1 : -2));
-			Shown(Child(ui, planes[i], x, y, 0), planes[i].ToLower()).AddComponent<AnimPlane>();
-		}
+		for (int i = 1; i <= 3; i++) UIPlane(ui, "Button " + i, -6 + 3 * i, 1.8f);
+		for (int i = 1; i <= 5; i++) UIPlane(ui, "Score Num " + i, -2.4f + 0.8f * i, 0);
+		for (int i = 1; i <= 3; i++) UIPlane(ui, "Star " + i, -2.4f + 1.2f * i, -1);
+		UIPlane(ui, "Level Num 1", -0.3f, -2);
+		UIPlane(ui, "Level Num 2", 0.3f, -2);
+		UIPlane(ui, "High Score", 2.5f, 0);
+		UIPlane(ui, "Bonus", -5.7f, -1.29f);
 		PopupComplete popup = go.AddComponent<PopupComplete>();
 		popup.gameLevelManager = levels;
 		popup.texDigit = Texs("score digit", 10);

@@ -114,7 +114,7 @@ public class GameTests
 		}
 		Chicken.transform.position = GameObject.Find("/Game Item Container/Home End(Clone)").transform.position + new Vector3(-6, 1.5f, 0);
 		for (int f = 0; f < 60 && Logic.GetStatus() != Status.Complete; f++) host.Frames(1);
-		Assert.True(Status.Complete == Logic.GetStatus(), Platformer.GetStatus() + " at " + Chicken.transform.position + " score " + Logic.GetMatchScore());
+		Assert.Equal(Status.Complete, Logic.GetStatus());
 	}
 
 	[Fact]

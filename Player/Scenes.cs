@@ -68,12 +68,47 @@ public static partial class Scenes
 		return t;
 	}
 
+	// An object drawn with a texture.
+	static GameObject Shown(GameObject go, string texture)
+	{
+		go.AddComponent<MeshRenderer>().material.mainTexture = Tex(texture);
+		return go;
+	}
+
+	// A textured plane that the scripts only show, hide or retexture.
+	static GameObject Pic(string path, float x, float y, float z, string texture)
+	{
+		return Shown(Obj(path, x, y, z), texture);
+	}
+
 	// A textured 3D plane that an AnimPlane animates.
 	static AnimPlane Plane(string path, float x, float y, float z, string texture)
 	{
-		GameObject go = Obj(path, x, y, z);
-		go.AddComponent<MeshRenderer>().material.mainTexture = Tex(texture);
-		return go.AddComponent<AnimPlane>();
+		return Pic(path, x, y, z, texture).AddComponent<AnimPlane>();
+	}
+
+	// The parent of the menus' planes, turned so that their y runs down the screen and their depth towards
+	// the viewer, and far enough that Back at x -12.5 (GameConstants.KUIBackPosX) is on the screen.
+	static void Planes()
+	{
+		Obj("/Animation Planes", 0, 0, 5).transform.localRotation = Quaternion.Euler(180, 0, 0);
+	}
+
+	static GameObject Managers()
+	{
+		GameObject go = Obj("/Game Manager");
+		go.AddComponent<GameSettingManager>();
+		go.AddComponent<GameLevelManager>();
+		return go;
+	}
+
+	static ScreenEffect Effect(string path)
+	{
+		ScreenEffect effect = Obj(path).AddComponent<ScreenEffect>();
+		effect.texFlashBlack = Tex("flash black", 32, 32);
+		effect.texFlashWhite = Tex("flash white", 32, 32);
+		effect.texInfoLoading = Tex("info loading", 256, 64);
+		return effect;
 	}
 
 	static TextMesh Text(string path, float x, float y, float z)

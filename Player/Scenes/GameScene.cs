@@ -17,9 +17,9 @@ public static partial class Scenes
 		background.background = Plane("/Main Camera/Background Manager/Sky", 0, 0, 0, "sky").renderer;
 		background.mountain = Plane("/Main Camera/Background Manager/Mountain", 0, -2, -1, "mountain").transform;
 
-		GameObject managers = Obj("/Game Manager");
-		GameLevelManager levels = managers.AddComponent<GameLevelManager>();
-		GameSettingManager settings = managers.AddComponent<GameSettingManager>();
+		GameObject managers = Managers();
+		GameLevelManager levels = managers.GetComponent<GameLevelManager>();
+		GameSettingManager settings = managers.GetComponent<GameSettingManager>();
 
 		// Screen items first: GameLogic.Awake hides the match info and the pause popup, which have woken by then.
 		Obj("/Screen Item", 10, 3.5f, 0);
@@ -49,10 +49,7 @@ public static partial class Scenes
 		control.texIconClose = Tex("package close");
 		control.texIconItem = Texs("package item", 6);
 
-		ScreenEffect effect = Obj("/Screen Item/Screen Effect").AddComponent<ScreenEffect>();
-		effect.texFlashWhite = Tex("flash white");
-		effect.texFlashBlack = Tex("flash black");
-		effect.texInfoLoading = Tex("loading", 200, 60);
+		ScreenEffect effect = Effect("/Screen Item/Screen Effect");
 
 		PopupPause pause = Obj("/Screen Item/Popup Pause").AddComponent<PopupPause>();
 		pause.texDim = Tex("dim", 32, 32);
@@ -182,12 +179,6 @@ public static partial class Scenes
 		GameObject go = new GameObject(name);
 		go.transform.SetParentKeepLocal(parent.transform);
 		go.transform.localPosition = new Vector3(x, y, z);
-		return go;
-	}
-
-	static GameObject Shown(GameObject go, string texture)
-	{
-		go.AddComponent<MeshRenderer>().material.mainTexture = Tex(texture);
 		return go;
 	}
 

@@ -32,7 +32,7 @@ public static partial class Scenes
 		StartMenu menu = MenuObject("/Start Menu", "home").AddComponent<StartMenu>();
 		menu.gameLevelManager = managers.GetComponent<GameLevelManager>();
 		menu.gameSettingManager = managers.GetComponent<GameSettingManager>();
-		menu.screenEffect = Effect();
+		menu.screenEffect = Effect("/Screen Effect");
 	}
 
 	static void Options()
@@ -50,7 +50,7 @@ public static partial class Scenes
 		OptionMenu menu = MenuObject("/Option Menu", "home").AddComponent<OptionMenu>();
 		menu.gameLevelManager = managers.GetComponent<GameLevelManager>();
 		menu.gameSettingManager = managers.GetComponent<GameSettingManager>();
-		menu.screenEffect = Effect();
+		menu.screenEffect = Effect("/Screen Effect");
 		menu.texOnOff = new Texture2D[] { Tex("off"), Tex("on") };
 	}
 
@@ -68,21 +68,7 @@ public static partial class Scenes
 		OnlineMenu menu = MenuObject("/Online Menu", "home").AddComponent<OnlineMenu>();
 		menu.gameLevelManager = managers.GetComponent<GameLevelManager>();
 		menu.gameSettingManager = managers.GetComponent<GameSettingManager>();
-		menu.screenEffect = Effect();
-	}
-
-	// The parent of the planes, turned so that their y runs down the screen and their depth towards the viewer.
-	static void Planes()
-	{
-		Obj("/Animation Planes").transform.localRotation = Quaternion.Euler(180, 0, 0);
-	}
-
-	static GameObject Managers()
-	{
-		GameObject go = Obj("/Game Manager");
-		go.AddComponent<GameSettingManager>();
-		go.AddComponent<GameLevelManager>();
-		return go;
+		menu.screenEffect = Effect("/Screen Effect");
 	}
 
 	// A menu script's object: its Timer (which sends OnTimer to it) and its background music.
@@ -92,14 +78,5 @@ public static partial class Scenes
 		go.AddComponent<Timer>();
 		Music(go, music);
 		return go;
-	}
-
-	static ScreenEffect Effect()
-	{
-		ScreenEffect effect = Obj("/Screen Effect").AddComponent<ScreenEffect>();
-		effect.texFlashBlack = Tex("flash black", 32, 32);
-		effect.texFlashWhite = Tex("flash white", 32, 32);
-		effect.texInfoLoading = Tex("info loading", 256, 64);
-		return effect;
 	}
 }

@@ -8,20 +8,20 @@ public static partial class Scenes
 	static void WorldSelect()
 	{
 		MainCamera();
-		SelectPlanes();
+		Planes();
 		Obj("/Animation Planes/Back", 0, -6.5f, 0);	// StageMenu sets x
 		Plane("/Animation Planes/Back/Label", 0, 0, 0, "Back");
 		Obj("/Animation Planes/Title", 0, -6.5f, 0);
 		Plane("/Animation Planes/Title/Label", 0, 0, 0, "Title 1");
 		Plane("/Animation Planes/Sky", 0, 0, -5, "Sky 1");
-		GameObject manager = SelectManagers();
-		ScreenEffect effect = SelectScreenEffect();
+		GameObject manager = Managers();
+		ScreenEffect effect = Effect("/Screen Effect");
 		GameObject menuGo = Obj("/Stage Menu");
 
 		// the wheel: its clips' events turn it to the farthest open world
 		AnimPlane selector = Plane("/Animation Planes/Selector", 0, 2, 0, "Selector");
-		SelectPic("/Animation Planes/Selector/Lock1", 4, 0, 0.1f, "Lock1");
-		SelectPic("/Animation Planes/Selector/Lock2", -4, 0, 0.1f, "Lock2");
+		Pic("/Animation Planes/Selector/Lock1", 4, 0, 0.1f, "Lock1");
+		Pic("/Animation Planes/Selector/Lock2", -4, 0, 0.1f, "Lock2");
 		SelectorCtrl selectorCtrl = selector.gameObject.AddComponent<SelectorCtrl>();
 		selectorCtrl.lockTexture = new Texture[] { Tex("Lock 30"), Tex("Lock 54") };
 		selectorCtrl.StageMenuGameObject = menuGo;
@@ -34,16 +34,16 @@ public static partial class Scenes
 		}
 
 		GameObject starGo = Obj("/Animation Planes/Star", 10, -6.5f, 0);
-		for (int i = 1; i <= 3; i++) SelectPic("/Animation Planes/Star/" + i, (i - 2) * 0.8f, 0, 0, "Digit 0");
+		for (int i = 1; i <= 3; i++) Pic("/Animation Planes/Star/" + i, (i - 2) * 0.8f, 0, 0, "Digit 0");
 		// SetStar shows num / 10 on "1" and num % 10 on "2": images 10-16 lead the counts of 100 to 169
 		StarCtrl star = starGo.AddComponent<StarCtrl>();
 		star.numTexture = Texs("Digit", 17);
 
 		GameObject dialog = SelectDialog(effect);
 		GameObject tip = Obj("/DifficultTip", 0, 40, 0);
-		for (int i = 1; i <= 3; i++) SelectPic("/DifficultTip/" + i, (i - 2) * 0.5f, 0.4f, 0, "Tip Digit 0");
-		SelectPic("/DifficultTip/UnderSea", 0, 1.6f, 0, "UnderSea");
-		SelectPic("/DifficultTip/IceAge", 0, 1.6f, 0, "IceAge").renderer.enabled = false;
+		for (int i = 1; i <= 3; i++) Pic("/DifficultTip/" + i, (i - 2) * 0.5f, 0.4f, 0, "Tip Digit 0");
+		Pic("/DifficultTip/UnderSea", 0, 1.6f, 0, "UnderSea");
+		Pic("/DifficultTip/IceAge", 0, 1.6f, 0, "IceAge").renderer.enabled = false;
 		Button("/DifficultTip/ButtonLevel2", -1.2f, -1.4f, 0, tip, "Buynextscene");
 		Button("/DifficultTip/ButtonLevel3", -1.2f, -1.4f, 0, tip, "Buynextscene").SetActive(false);
 		Button("/DifficultTip/ButtonBack", 1.2f, -1.4f, 0, tip, "Back");
@@ -67,12 +67,12 @@ public static partial class Scenes
 	static void LevelSelect()
 	{
 		MainCamera();
-		SelectPlanes();
+		Planes();
 		Obj("/Animation Planes/Back", 0, -6.5f, 0);	// LevelMenu sets x
 		Plane("/Animation Planes/Back/Label", 0, 0, 0, "Back");
 		Plane("/Animation Planes/Difficulty", 0, -6.5f, 0, "Difficulty " + (GameConstants.KBigLevel + 1));
-		GameObject manager = SelectManagers();
-		ScreenEffect effect = SelectScreenEffect();
+		GameObject manager = Managers();
+		ScreenEffect effect = Effect("/Screen Effect");
 
 		GameObject menuGo = Obj("/Level Menu");
 		menuGo.AddComponent<Timer>();
@@ -101,49 +101,17 @@ public static partial class Scenes
 		dialog.GetComponent<DialogCtrl>().levelSelector = sel;
 		// as it stands for world 1; SetLittleLevelNum turns it to worlds 2 and 3
 		GameObject tip = Obj("/DifficultTip", 0, 40, 0);
-		SelectPic("/DifficultTip/Number31", -0.3f, 0.4f, 0, "Tip Digit 0");
-		SelectPic("/DifficultTip/Number32", 0.3f, 0.4f, 0, "Tip Digit 0");
-		SelectPic("/DifficultTip/FantasyWorld", 0, 1.6f, 0, "FantasyWorld");
-		SelectPic("/DifficultTip/UnderSea", 0, 1.6f, 0, "UnderSea").renderer.enabled = false;
-		SelectPic("/DifficultTip/IceAge", 0, 1.6f, 0, "IceAge").renderer.enabled = false;
+		Pic("/DifficultTip/Number31", -0.3f, 0.4f, 0, "Tip Digit 0");
+		Pic("/DifficultTip/Number32", 0.3f, 0.4f, 0, "Tip Digit 0");
+		Pic("/DifficultTip/FantasyWorld", 0, 1.6f, 0, "FantasyWorld");
+		Pic("/DifficultTip/UnderSea", 0, 1.6f, 0, "UnderSea").renderer.enabled = false;
+		Pic("/DifficultTip/IceAge", 0, 1.6f, 0, "IceAge").renderer.enabled = false;
 		Button("/DifficultTip/ButtonLittlelevel2", -1.2f, -1, 0, tip, "Buyonelevel");
 		Button("/DifficultTip/ButtonLittlelevel3", -1.2f, -1, 0, tip, "Buyonelevel").SetActive(false);
 		Button("/DifficultTip/ButtonBiglevel2", 1.2f, -1, 0, tip, "Buyalllevel");
 		Button("/DifficultTip/ButtonBiglevel3", 1.2f, -1, 0, tip, "Buyalllevel").SetActive(false);
 		Button("/DifficultTip/ButtonBack", 0, -2.1f, 0, tip, "Back");
 		SelectTipCtrl(tip, manager, dialog).levelSelector = sel;
-	}
-
-	// The menus' planes: y down the screen and depth towards the viewer (turned 180 degrees about x),
-	// far enough that Back at x -12.5 (GameConstants.KUIBackPosX) is on the screen.
-	static void SelectPlanes()
-	{
-		Obj("/Animation Planes", 0, 0, 5).transform.localRotation = Quaternion.Euler(180, 0, 0);
-	}
-
-	// A textured plane that the scripts only show, hide or retexture.
-	static GameObject SelectPic(string path, float x, float y, float z, string texture)
-	{
-		GameObject go = Obj(path, x, y, z);
-		go.AddComponent<MeshRenderer>().material.mainTexture = Tex(texture);
-		return go;
-	}
-
-	static GameObject SelectManagers()
-	{
-		GameObject go = Obj("/Game Manager");
-		go.AddComponent<GameLevelManager>();
-		go.AddComponent<GameSettingManager>();
-		return go;
-	}
-
-	static ScreenEffect SelectScreenEffect()
-	{
-		ScreenEffect effect = Obj("/Screen Effect").AddComponent<ScreenEffect>();
-		effect.texFlashWhite = Tex("Flash White");
-		effect.texFlashBlack = Tex("Flash Black");
-		effect.texInfoLoading = Tex("Loading", 200, 60);
-		return effect;
 	}
 
 	// Kept away at y 60 until a DifficultTip offer finds the coins short.

@@ -19,10 +19,9 @@ public static partial class Scenes
 		ShopPlane("/Animation Planes/Dress", 440, 45, "dress");
 		ShopPlane("/Animation Planes/Gold", 665, 45, "gold");
 
-		GameObject managers = Obj("/Game Manager");
-		managers.AddComponent<GameSettingManager>();
-		GameLevelManager levels = managers.AddComponent<GameLevelManager>();
-		ScreenEffect effect = ShopEffect();
+		GameObject managers = Managers();
+		GameLevelManager levels = managers.GetComponent<GameLevelManager>();
+		ScreenEffect effect = Effect("/Screen Effect");
 		Obj("/DifficultTip").AddComponent<BuyGold>();
 		GameObject dialog = ShopDialog();
 
@@ -50,14 +49,14 @@ public static partial class Scenes
 		{
 			string row = root + "/List/Row " + i;
 			e.elementArray[i] = ShopPlane(row, 220, 180 + 84 * i, "item " + names[i]).gameObject;
-			e.elementSelect[i] = ShopPic(row + "/Select", "item select");
+			e.elementSelect[i] = Shown(Obj(row + "/Select"), "item select");
 			e.priceText[i] = Text(row + "/Price", 1.5f, -0.4f, 0).gameObject;
 			if (i < 6) e.toolNumText[i] = Text(row + "/Count", 3, -0.4f, 0).gameObject;
 		}
 		e.packLevel = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 		{
-			e.packLevel[i] = ShopPic(root + "/List/Row 6/Level " + (i + 1), "bag level");
+			e.packLevel[i] = Shown(Obj(root + "/List/Row 6/Level " + (i + 1)), "bag level");
 			e.packLevel[i].transform.localPosition = new Vector3(-2 + i * 0.5f, -0.4f, 0);
 		}
 		ShopParts(root);
@@ -89,9 +88,9 @@ public static partial class Scenes
 		{
 			string row = root + "/List/Row " + i;
 			e.elementArray[i] = ShopPlane(row, 220, 180 + 84 * i, "dress " + names[i]).gameObject;
-			e.elementSelect[i] = ShopPic(row + "/Select", "dress select");
+			e.elementSelect[i] = Shown(Obj(row + "/Select"), "dress select");
 			e.priceText[i] = Text(row + "/Price", 1.5f, -0.4f, 0).gameObject;
-			e.toolNum[i] = ShopPic(row + "/Owned", "dress owned");
+			e.toolNum[i] = Shown(Obj(row + "/Owned"), "dress owned");
 		}
 		ShopParts(root);
 		e.bar = Obj(root + "/Scroll Bar");
@@ -119,7 +118,7 @@ public static partial class Scenes
 		{
 			string row = root + "/List/Row " + i;
 			e.elementArray[i] = ShopPlane(row, 330, 180 + 84 * i, "gold " + names[i]).gameObject;
-			e.elementSelect[i] = ShopPic(row + "/Select", "gold select");
+			e.elementSelect[i] = Shown(Obj(row + "/Select"), "gold select");
 			e.buyArray[i] = ShopPlane(row + "/Buy", 700, 180 + 84 * i, "gold buy").gameObject;
 		}
 		e.bar = ShopPlane(root + "/Scroll Bar", 780, 300, "scroll bar").gameObject;
@@ -132,7 +131,7 @@ public static partial class Scenes
 	static void ShopParts(string root)
 	{
 		ShopPlane(root + "/Scroll Bar", 400, 300, "scroll bar");
-		ShopPic(root + "/Preview", "preview").transform.localPosition = ShopAt(600, 200, 0);
+		Shown(Obj(root + "/Preview"), "preview").transform.localPosition = ShopAt(600, 200, 0);
 		ShopText(root + "/Preview Text", 600, 300, 0);
 		ShopText(root + "/Total Gold", 600, 110, 0);
 		ShopPlane(root + "/Buy", 600, 400, "buy");
@@ -159,14 +158,14 @@ public static partial class Scenes
 		GameObject go = Obj("/Free Coins Menu");
 		go.AddComponent<Timer>();
 		MenuFreeCoins menu = go.AddComponent<MenuFreeCoins>();
-		menu.screenEffect = ShopEffect();
+		menu.screenEffect = Effect("/Screen Effect");
 		string[] names = { "500", "1000", "2000", "5500" };
 		menu.elementArray = new GameObject[4];
 		menu.elementSelect = new GameObject[4];
 		for (int i = 0; i < 4; i++)
 		{
 			menu.elementArray[i] = ShopPlane("/Offers/Offer " + i, 400, 150 + 84 * i, "free coins " + names[i]).gameObject;
-			menu.elementSelect[i] = ShopPic("/Offers/Offer " + i + "/Select", "free coins select");
+			menu.elementSelect[i] = Shown(Obj("/Offers/Offer " + i + "/Select"), "free coins select");
 		}
 	}
 
@@ -191,22 +190,5 @@ public static partial class Scenes
 	{
 		Vector3 p = ShopAt(x, y, z);
 		return Text(path, p.x, p.y, p.z).gameObject;
-	}
-
-	// A picture on its parent that the scripts show and hide by its renderer.
-	static GameObject ShopPic(string path, string texture)
-	{
-		GameObject go = Obj(path);
-		go.AddComponent<MeshRenderer>().material.mainTexture = Tex(texture);
-		return go;
-	}
-
-	static ScreenEffect ShopEffect()
-	{
-		ScreenEffect effect = Obj("/Screen Effect").AddComponent<ScreenEffect>();
-		effect.texFlashBlack = Tex("flash black", 32, 32);
-		effect.texFlashWhite = Tex("flash white", 32, 32);
-		effect.texInfoLoading = Tex("info loading", 256, 64);
-		return effect;
 	}
 }

@@ -118,6 +118,14 @@ public class Host
 		return null;
 	}
 
+	// Objects parked off the screen (dialogs waiting at y 40 or 60) are not shown.
+	static bool OnScreen(GameObject go)
+	{
+		if (Camera.main == null) return true;
+		Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
+		return p.z > 0 && p.x > -Screen.width && p.x < 2 * Screen.width && p.y > -Screen.height && p.y < 2 * Screen.height;
+	}
+
 	// What the screen shows: the scene, the visible objects, and what GUI drew in the last frame.
 	public static string Look()
 	{
@@ -127,8 +135,10 @@ public class Host
 		{
 			Renderer r = go.renderer;
 			TextMesh text = go.GetComponent<TextMesh>();
-			if ((r == null || !r.enabled) && text == null) continue;
+			bool body = go.GetComponent<CharacterController>() != null;
+			if (!body && (((r == null || !r.enabled) && text == null) || !OnScreen(go))) continue;
 			s.Append("  " + Engine.PathOf(go));
+			if (body) s.Append(" at " + go.transform.position);
 			if (r != null && r.material.mainTexture != null) s.Append(" [" + r.material.mainTexture.name + "]");
 			if (r != null && r.material.color.a < 1) s.Append(" alpha " + r.material.color.a.ToString("F1", CultureInfo.InvariantCulture));
 			if (text != null) s.Append(" \"" + text.text + "\"");

@@ -103,7 +103,6 @@ namespace UnityEngine
 		{
 			playing = clips.FirstOrDefault(c => c.name == name);
 			elapsed = 0;
-			Engine.Log("Animation " + gameObject.name + ": " + name);
 			return playing != null;
 		}
 		public void Stop() { playing = null; }

@@ -12,11 +12,12 @@ public class AudioController : MonoBehaviour {
 	private bool stopAfterFade;
 
 	public virtual void Awake() {
-		GetSource();
+		source = GetComponent(typeof(AudioSource)) as AudioSource;
+		volume = source.volume;
 	}
 
 	public virtual void Update() {
-		if (fadeElapse < 0 || GetSource() == null)
+		if (fadeElapse < 0)
 			return;
 		fadeElapse += Time.deltaTime;
 		float progress = fadeDuration > 0 ? Mathf.Clamp01(fadeElapse / fadeDuration) : 1.0f;
@@ -31,21 +32,16 @@ public class AudioController : MonoBehaviour {
 	}
 
 	public virtual void SetClip(AudioClip clip) {
-		if (GetSource() != null)
-			source.clip = clip;
+		source.clip = clip;
 	}
 
 	public virtual void Play() {
-		if (GetSource() == null)
-			return;
 		fadeElapse = -1.0f;
 		source.volume = volume;
 		source.Play();
 	}
 
 	public virtual void Stop() {
-		if (GetSource() == null)
-			return;
 		fadeElapse = -1.0f;
 		source.Stop();
 		source.volume = volume;
@@ -53,21 +49,10 @@ public class AudioController : MonoBehaviour {
 
 	// Lowers the volume to 0 in duration seconds; stop: stop the source at the end (and restore its volume).
 	public virtual void FadeOut(float duration, bool stop) {
-		if (GetSource() == null)
-			return;
 		if (fadeElapse < 0 && !source.isPlaying)
 			return;
 		fadeDuration = duration;
 		fadeElapse = 0;
 		stopAfterFade = stop;
-	}
-
-	private AudioSource GetSource() {
-		if (source == null) {
-			source = GetComponent(typeof(AudioSource)) as AudioSource;
-			if (source != null)
-				volume = source.volume;
-		}
-		return source;
 	}
 }

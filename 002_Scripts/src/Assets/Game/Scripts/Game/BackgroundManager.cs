@@ -9,7 +9,6 @@ public class BackgroundManager : MonoBehaviour {
 	public Renderer background;
 	public Transform mountain;
 	public float mountainSpeed = 0.05f;	// mountain units a unit run
-	public float mountainLoopWidth = 0;	// > 0: the mountain layer repeats every so many units
 	private Vector3 mountainHome;
 	private float mountainOffset;
 	private float savedOffset;
@@ -27,8 +26,6 @@ public class BackgroundManager : MonoBehaviour {
 	// distance: how far the chicken has run in this match.
 	public virtual void AnimateMountain(float distance) {
 		mountainOffset = savedOffset + distance * mountainSpeed;
-		if (mountainLoopWidth > 0)
-			mountainOffset %= mountainLoopWidth;
 		if (mountain != null)
 			mountain.localPosition = mountainHome - new Vector3(mountainOffset, 0, 0);
 	}

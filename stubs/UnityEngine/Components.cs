@@ -37,7 +37,6 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material material = new Material((Shader)null);
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 	}
 	public class MeshRenderer : Renderer { }
 	public class ParticleRenderer : Renderer { }
@@ -58,12 +57,9 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1;
 		public bool loop;
-		public bool mute;
-		public bool playOnAwake;
 		public bool isPlaying;
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c, float v) { }
 	}
 
 	public class TextMesh : Component
@@ -96,8 +92,6 @@ namespace UnityEngine
 		float elapsed;
 
 		public void AddClip(AnimationClip c, string name) { c.name = name; clips.Add(c); if (clip == null) clip = c; }
-		public bool isPlaying { get { return playing != null; } }
-		public bool IsPlaying(string name) { return playing != null && playing.name == name; }
 		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string name)
 		{
@@ -105,7 +99,6 @@ namespace UnityEngine
 			elapsed = 0;
 			return playing != null;
 		}
-		public void Stop() { playing = null; }
 		bool autoPlayed;
 		internal void Tick()
 		{
@@ -126,7 +119,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60;
-		public float nearClipPlane = 0.3f;
 		public static Camera main
 		{
 			get { GameObject go = Engine.Objects.FirstOrDefault(o => o.activeInHierarchy && o.tag == "MainCamera" && o.camera != null); return go == null ? null : go.camera; }
@@ -138,12 +130,6 @@ namespace UnityEngine
 			float f = Screen.height * 0.5f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			float z = local.z <= 1e-4f ? 1e-4f : local.z;
 			return new Vector3(Screen.width * 0.5f + local.x * f / z, Screen.height * 0.5f + local.y * f / z, local.z);
-		}
-		public Vector3 ScreenToWorldPoint(Vector3 s)
-		{
-			float f = Screen.height * 0.5f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			Vector3 local = new Vector3((s.x - Screen.width * 0.5f) * s.z / f, (s.y - Screen.height * 0.5f) * s.z / f, s.z);
-			return transform.position + transform.rotation * local;
 		}
 	}
 }

@@ -30,8 +30,6 @@ namespace UnityEngine
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
 		public static void Destroy(Object obj) { if (obj != null) Engine.destroyQueue.Add(obj); }
-		public static void Destroy(Object obj, float t) { Destroy(obj); }
-		public static void DontDestroyOnLoad(Object obj) { }
 		internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 	}
 
@@ -89,11 +87,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-		public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
-		public T[] GetComponentsInChildren<T>() where T : Component
-		{
-			return transform.All().SelectMany(t => t.go.components.OfType<T>()).ToArray();
-		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(string type) { return AddComponent(Engine.FindType(type)); }
@@ -138,8 +131,6 @@ namespace UnityEngine
 		public bool active { get { return go.active; } set { go.active = value; } }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
-		public Component GetComponent(string type) { return go.GetComponent(type); }
-		public T[] GetComponentsInChildren<T>() where T : Component { return go.GetComponentsInChildren<T>(); }
 		public void SendMessage(string method) { go.SendMessage(method); }
 		public void SendMessage(string method, object value) { go.SendMessage(method, value); }
 		public void SendMessage(string method, object value, SendMessageOptions options) { go.SendMessage(method, value, options); }
@@ -176,8 +167,6 @@ namespace UnityEngine
 			return co;
 		}
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-		public Coroutine StartCoroutine(string method) { return StartCoroutine((IEnumerator)Engine.Method(GetType(), method, 0).Invoke(this, null)); }
-		public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; coroutines.Clear(); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
@@ -217,7 +206,6 @@ namespace UnityEngine
 			parentT = p;
 			if (p != null) p.children.Add(this);
 		}
-		public Transform root { get { return parentT == null ? this : parentT.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int i) { return children[i]; }
 		public Transform Find(string path)
@@ -244,7 +232,6 @@ namespace UnityEngine
 			set { localPosition = parentT == null ? value : parentT.InverseTransformPoint(value); }
 		}
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{

@@ -11,8 +11,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime;
 		public static float time;
-		public static float fixedDeltaTime { get { return deltaTime; } }
-		public static int frameCount { get { return Engine.FrameCount; } }
 	}
 
 	public enum KeyCode { None, Escape, Space, LeftShift, LeftArrow, RightArrow }
@@ -23,11 +21,9 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	// The host sets the pointer and the keys before each frame; "down" and "up" last one frame.
@@ -54,7 +50,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int b) { return b == 0 && !button && wasButton; }
 		public static bool GetKey(KeyCode k) { return keys.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return keys.Contains(k) && !lastKeys.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return !keys.Contains(k) && lastKeys.Contains(k); }
 		public static bool GetButton(string name) { return name == "Jump" && GetKey(KeyCode.Space); }
 		public static bool GetButtonDown(string name) { return name == "Jump" && GetKeyDown(KeyCode.Space); }
 		public static float GetAxisRaw(string name)
@@ -68,10 +63,9 @@ namespace UnityEngine
 			{
 				if (!button && !wasButton) return new Touch[0];
 				TouchPhase phase = !button ? TouchPhase.Ended : (!wasButton ? TouchPhase.Began : (mousePosition != lastPosition ? TouchPhase.Moved : TouchPhase.Stationary));
-				return new[] { new Touch { position = mousePosition, deltaPosition = mousePosition - lastPosition, phase = phase, tapCount = 1 } };
+				return new[] { new Touch { position = mousePosition, deltaPosition = mousePosition - lastPosition, phase = phase } };
 			}
 		}
-		public static int touchCount { get { return touches.Length; } }
 	}
 
 	public static class Screen
@@ -135,10 +129,6 @@ namespace UnityEngine
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int def) { string v; return Values.TryGetValue(key, out v) && int.TryParse(v, out int i) ? i : def; }
 		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-		public static string GetString(string key) { string v; return Values.TryGetValue(key, out v) ? v : ""; }
-		public static void SetString(string key, string value) { Set(key, value); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		static void Set(string key, string value) { Values[key] = value; Save(); }
 		public static void Save()
 		{
@@ -161,9 +151,7 @@ namespace UnityEngine
 		}
 		public static int loadedLevel { get { return Engine.LoadedLevel; } }
 		public static AsyncOperation LoadLevelAsync(int index) { return Engine.RequestLevel(index); }
-		public static void LoadLevel(int index) { Engine.RequestLevel(index); }
 		public static void Quit() { Engine.Log("Application.Quit"); Engine.QuitRequested = true; }
-		public static void OpenURL(string url) { Engine.Log("OpenURL " + url); }
 	}
 
 	// Assets the host registered by path; anything else is a blank placeholder named after its path.
@@ -185,7 +173,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.Log(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Log(message); }
 		public static void LogError(object message) { Engine.Errors.Add("" + message); Log(message); }
 	}
 

@@ -12,11 +12,9 @@ namespace UnityScript.Lang
 		readonly List<object> items = new List<object>();
 		public Array() { }
 		public Array(int length) { for (int i = 0; i < length; i++) items.Add(null); }
-		public Array(params object[] values) { items.AddRange(values); }
 		public int length { get { return items.Count; } }
 		public object this[int index] { get { return items[index]; } set { items[index] = value; } }
 		public void Add(object value) { items.Add(value); }
-		public void Push(object value) { items.Add(value); }
 		public void Clear() { items.Clear(); }
 		public void RemoveAt(int index) { items.RemoveAt(index); }
 		public System.Array ToBuiltin(Type type)

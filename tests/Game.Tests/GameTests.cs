@@ -166,6 +166,7 @@ public class GameTests
 		Assert.Equal(3, Logic.lifeLeft);
 		Assert.True(Logic.GetMatchScore() > 150, "score " + Logic.GetMatchScore());
 		Assert.True(GameLogic.starNum > 0);
+		Assert.Matches(@"\n  tile [^\n]+ x [\d.]+ to [\d.]+, height [\d.]+ to [\d.]+", Host.Look());	// the ground around the chicken
 
 		Drive(host, 3, () => Platformer.IsGrounded() && !float.IsNaN(Ground(Tiles(), Chicken.transform.position.x + 3, Chicken.transform.position.y + 1)));
 		host.Run(Touch);	// a touch on the jump control

@@ -1,6 +1,7 @@
 // The Player: the engine's part of a Unity run, kept short. It builds each scene's objects through
 // Scenes, plays frames of a fixed step and turns typed commands into taps, drags and keys.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -131,7 +132,7 @@ public class Host
 	// the Home End with its place. A gap is a break between one tile's end and the next one's start.
 	static string Around(float x)
 	{
-		var seen = new System.Collections.Generic.List<System.Tuple<float, string>>();
+		List<KeyValuePair<float, string>> seen = new List<KeyValuePair<float, string>>();
 		foreach (GameObject go in Engine.Objects.Where(o => o.activeInHierarchy))
 		{
 			string name = go.name.Replace("(Clone)", "");
@@ -142,15 +143,15 @@ public class Host
 				Vector3 a = go.transform.TransformPoint(box.center + new Vector3(-box.size.x, box.size.y) * 0.5f);
 				Vector3 b = go.transform.TransformPoint(box.center + new Vector3(box.size.x, box.size.y) * 0.5f);
 				if (b.x >= x - 6 && a.x <= x + 24)
-					seen.Add(System.Tuple.Create(a.x, string.Format(CultureInfo.InvariantCulture, "  tile {0} x {1:F1} to {2:F1}, height {3:F1} to {4:F1}", name, a.x, b.x, a.y, b.y)));
+					seen.Add(new KeyValuePair<float, string>(a.x, string.Format(CultureInfo.InvariantCulture, "  tile {0} x {1:F1} to {2:F1}, height {3:F1} to {4:F1}", name, a.x, b.x, a.y, b.y)));
 			}
 			else if ((go.GetComponent<PickupCtrl>() != null || go.GetComponent<HomeEnd>() != null) && p.x >= x - 6 && p.x <= x + 24)
 			{
 				if (go.GetComponent<PickupCtrl>() != null) name = go.transform.parent.name.Replace("(Clone)", "");
-				seen.Add(System.Tuple.Create(p.x, string.Format(CultureInfo.InvariantCulture, "  {0} at ({1:F1}, {2:F1})", name, p.x, p.y)));
+				seen.Add(new KeyValuePair<float, string>(p.x, string.Format(CultureInfo.InvariantCulture, "  {0} at ({1:F1}, {2:F1})", name, p.x, p.y)));
 			}
 		}
-		return string.Concat(seen.OrderBy(t => t.Item1).Select(t => t.Item2 + "\n"));
+		return string.Concat(seen.OrderBy(t => t.Key).Select(t => t.Value + "\n"));
 	}
 
 	// What the screen shows: the scene, the visible objects, and what GUI drew in the last frame.
@@ -173,8 +174,8 @@ public class Host
 			if (plane != null && plane.GetHitRect().width > 0) s.Append(" hit " + plane.GetHitRect());
 			s.AppendLine();
 		}
-		GameObject chicken = Engine.Objects.FirstOrDefault(o => o.activeInHierarchy && o.GetComponent<CharacterController>() != null);
-		GameLogic logic = Engine.Objects.Select(o => o.GetComponent<GameLogic>()).FirstOrDefault(l => l != null);
+		CharacterController chicken = Engine.FindScript<CharacterController>();
+		GameLogic logic = Engine.FindScript<GameLogic>();
 		if (chicken != null && logic != null && logic.GetStatus() == Status.Start) s.Append(Around(chicken.transform.position.x));
 		foreach (GUIDraw d in GUI.Drawn)
 			s.AppendLine("  gui [" + d.texture.name + "] " + d.rect + (d.color.a < 1 ? " alpha " + d.color.a.ToString("F1", CultureInfo.InvariantCulture) : ""));

@@ -129,8 +129,7 @@ public static partial class Scenes
 	// A 3D button: a collider that sends `function` to `target` when tapped.
 	static GameObject Button(string path, float x, float y, float z, GameObject target, string function)
 	{
-		GameObject go = Obj(path, x, y, z);
-		go.AddComponent<MeshRenderer>().material.mainTexture = Tex(path.Substring(path.LastIndexOf('/') + 1));
+		GameObject go = Pic(path, x, y, z, path.Substring(path.LastIndexOf('/') + 1));
 		go.AddComponent<BoxCollider>().size = new Vector3(1.5f, 0.8f, 0.1f);
 		UIButtonMessage b = go.AddComponent<UIButtonMessage>();
 		b.target = target;

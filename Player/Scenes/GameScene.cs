@@ -59,8 +59,7 @@ public static partial class Scenes
 		pause.btnMainMenu = Tex("level menu", 120, 120);
 
 		// The ground under the home, renew and match start points, up to platformStartPoint (79, 16).
-		GameObject ground = Obj("/Ground", 79, 16, 0);
-		ground.AddComponent<MeshRenderer>().material.mainTexture = Tex("ground");
+		GameObject ground = Pic("/Ground", 79, 16, 0, "ground");
 		BoxCollider groundBox = ground.AddComponent<BoxCollider>();
 		groundBox.size = new Vector3(100, 4, 6);
 		groundBox.center = new Vector3(-50, -2, 0);

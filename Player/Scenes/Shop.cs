@@ -140,8 +140,7 @@ public static partial class Scenes
 	// The dialog that ItemEle, DressEle and GoldEle instantiate: No and Yes call back their methodNo/methodYes.
 	static GameObject ShopDialog()
 	{
-		GameObject go = Obj("/DialogPrefab");
-		go.AddComponent<MeshRenderer>().material.mainTexture = Tex("dialog");
+		GameObject go = Shown(Obj("/DialogPrefab"), "dialog");
 		Dialog d = go.AddComponent<Dialog>();
 		d.word = ShopText("/DialogPrefab/Word", 400, 200, -1);
 		d.btn = new[] { ShopPlane("/DialogPrefab/No", 480, 290, "no", -1).gameObject, ShopPlane("/DialogPrefab/Yes", 320, 290, "yes", -1).gameObject };

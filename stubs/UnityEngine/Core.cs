@@ -30,7 +30,6 @@ namespace UnityEngine
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
 		public static void Destroy(Object obj) { if (obj != null) Engine.destroyQueue.Add(obj); }
-		internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 	}
 
 	public class GameObject : Object

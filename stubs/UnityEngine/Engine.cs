@@ -357,10 +357,7 @@ namespace UnityEngine
 				return a;
 			}
 			if (v != null && !(v is Object) && v.GetType().IsClass && v.GetType().IsSerializable && !(v is string))
-			{
-				object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
-				return copy;
-			}
+				return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
 			return v;
 		}
 

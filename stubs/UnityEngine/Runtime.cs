@@ -154,10 +154,10 @@ namespace UnityEngine
 		public static void Quit() { Engine.Log("Application.Quit"); Engine.QuitRequested = true; }
 	}
 
-	// Assets the host registered by path; anything else is a blank placeholder named after its path.
+	// No art here: each path loads a blank placeholder named after it, the same one each time.
 	public static class Resources
 	{
-		public static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
 		public static Object Load(string path)
 		{
 			Object o;

@@ -3,13 +3,10 @@ using UnityEngine;
 
 // The first commit places every pickup (coins, diamonds, boxes) in PlatformGenerator.GenerateTool,
 // and nothing states where life or booster items go (GameLogic.IsGiftEnabled() is never true):
-// this generator keeps the level it is set to and places nothing.
+// this generator places nothing.
 [Serializable]
 public class PlatformItemGenerator : MonoBehaviour {
-	private GameLevelInfo levelInfo;
-
 	public virtual void SetDifficulty(GameLevelInfo info) {
-		levelInfo = info;
 	}
 
 	// A match starts.
@@ -20,8 +17,7 @@ public class PlatformItemGenerator : MonoBehaviour {
 	public virtual void Clear() {
 	}
 
-	// Back to the menu: forget the level.
+	// Back to the menu.
 	public virtual void Reset() {
-		levelInfo = null;
 	}
 }

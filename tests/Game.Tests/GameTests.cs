@@ -200,6 +200,19 @@ public class GameTests
 		host.Run("wait 2");
 		Assert.Equal(CharacterStatus.AutoRun, Platformer.GetStatus());
 		Assert.Empty(Engine.Errors);
+
+		// a device that writes numbers with a decimal comma runs with the same jump and speed
+		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			Play.Start(GameConstants.KScreenGame);
+			Assert.Equal(1f, Platformer.jump.height);
+			Assert.Equal(10, Platformer.movement.maxFallSpeed);
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]

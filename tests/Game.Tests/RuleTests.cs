@@ -327,7 +327,8 @@ public class RuleTests
 			gen.BoxPrefab = Pickup("Box");
 			gen.boxTextureLevel3 = new Texture2D("box level 3", 64, 64);
 			DangerPlatformPattern[] gaps = { Tile(PlatformType.Flat, 9, 0), Tile(PlatformType.SlopeUp, 8, 2) };
-			gen.dangerPlatformPatternEasy1 = gen.dangerPlatformPatternEasy2 = gen.dangerPlatformPatternNormal1 = gen.dangerPlatformPatternHard1 = gaps;
+			gen.dangerPlatformPatternEasy1 = gen.dangerPlatformPatternEasy2 = gen.dangerPlatformPatternHard1 = gaps;
+			gen.dangerPlatformPatternNormal1 = (DangerPlatformPattern[])gaps.Clone();
 			gen.dangerPlatformPatternHard2 = new[] { Tile(PlatformType.SlopeDown, 10, -2) };
 			la = new GameObject("Level").AddComponent<LevelAttributes>();
 			la.platformGenerator = gen;
@@ -473,6 +474,7 @@ public class RuleTests
 			// Survival: 12 safe tiles with no end flag and no final position; a chance list too short shows nothing
 			ProbabilityFile.ShowBoxProbabilityArray = new LArray();
 			Engine.Output = log.Add;
+			UnityEngine.Random.seed = 4;
 			gen = World(GameDifficulty.Survival, 0, out bounds);
 			Transform safe = gen.transform.Cast<Transform>().Last();
 			Assert.EndsWith("(Safe)", safe.name);
@@ -481,6 +483,12 @@ public class RuleTests
 			Assert.True(float.IsPositiveInfinity(gen.GetFinalSafePos()));
 			Assert.Empty(Items(gen, "Box"));
 			Assert.Contains(log, l => l.StartsWith("Out of probability array!"));
+			// its danger platforms take the Normal pattern: a booster bridges them tile by tile
+			danger = gen.transform.Cast<Transform>().Where(p => p.name.EndsWith("(Danger)")).ToArray();
+			Assert.NotEmpty(danger);
+			gen.characterPosition.position = new Vector3(60, 16, 0);
+			gen.EnableConnectingPlatforms(true);
+			Assert.All(danger, p => Assert.NotNull(p.Find("Tile 1(bridge)")));
 		}
 		finally
 		{

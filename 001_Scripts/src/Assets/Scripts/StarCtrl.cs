@@ -20,6 +20,7 @@ public partial class StarCtrl : MonoBehaviour {
 		{
 			transform.FindChild("1").renderer.material.mainTexture = numTexture[num/10];
 			transform.FindChild("2").renderer.material.mainTexture = numTexture[num%10];
+			transform.FindChild("1").renderer.enabled = true;
 		}else{
 			transform.FindChild("2").renderer.material.mainTexture = numTexture[num];
 			transform.FindChild("1").renderer.enabled = false;

@@ -70,7 +70,7 @@ public class GameLevelManager : MonoBehaviour {
     public virtual void SetCurGameLevelDifficulty(int difficulty) {
     	if (curGameLevel == null)
     		GetGameLevel();
-        curGameLevel.difficulty = (GameDifficulty)difficulty;
+        curGameLevel = (gameLevel[difficulty] as Array)[Mathf.Min(curGameLevel.level, (gameLevel[difficulty] as Array).length - 1)] as GameLevelInfo;
         continueGameLevel = curGameLevel;
         
         CheckCharacterAbilities();

@@ -718,7 +718,7 @@ public class PlatformGenerator : MonoBehaviour
 				info.endPos = lastPlatformPos;
 				info.lowestPos = localPos;
 				info.dangerType = (cur.difficulty == GameDifficulty.Easy ? 1000 : 
-				                  (cur.difficulty == GameDifficulty.Normal ? 2000 : 
+				                  (cur.difficulty == GameDifficulty.Normal || (cur.difficulty == GameDifficulty.Survival && pattern != dangerPlatformPatternHard1) ? 2000 : 
 				                   3000)) + MapDangerPatternToInt(cur.difficulty, pattern) * 100 + Mathf.Clamp(patternRepeatCount, 0, 9) * 10 + Mathf.Clamp(pattern.Length, 0, 9);
 				allPlatforms.Add(info);
 				if (localPos.y < platformLowestPosInOneGeneration.y)

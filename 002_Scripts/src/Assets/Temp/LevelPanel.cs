@@ -138,7 +138,7 @@ public class LevelPanel
 			this.visible = visible;
 			for (int i = 0; i < layers.Length; i++)
 			{
-				layers[i].SetVisible(visible);
+				layers[i].SetVisible(visible && (levelIdx >= 0 || i < 2 || i >= 8) && (i != 4 || levelIdx >= 9));
 			}
 		}
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 [System.Serializable]
@@ -117,9 +118,9 @@ public partial class PlatformerController : MonoBehaviour
 			curDifficulty = 2;
 		else if (difficulty == GameDifficulty.Survival)
 			curDifficulty = 3;
+		UpdateValue();
 		Spawn();
 		showOnGUI = false;
-		UpdateValue();
 		//Preloading sound :3
 		Utils.PlaySfx("jump", 0.0f);
 		Utils.PlaySfx("pickup", 0.0f);
@@ -247,13 +248,13 @@ public partial class PlatformerController : MonoBehaviour
 
 	//recover character's giftbox attribute
 	public virtual void LoadOnGUIValue() {
-		movement.maxFallSpeed = (int)float.Parse(playName1);
-		jump.height = float.Parse(playName2);
-		jump.extraHeight = float.Parse(playName3);
-		verticalSpeedUpOnGUI = float.Parse(playName4);
-		verticalSpeedDownOnGUI = float.Parse(playName5);
-		targetSpeedAcc = float.Parse(playName6);
-		GameConstants.OpenBigLevel2 = float.Parse(playName7);
+		movement.maxFallSpeed = (int)float.Parse(playName1, CultureInfo.InvariantCulture);
+		jump.height = float.Parse(playName2, CultureInfo.InvariantCulture);
+		jump.extraHeight = float.Parse(playName3, CultureInfo.InvariantCulture);
+		verticalSpeedUpOnGUI = float.Parse(playName4, CultureInfo.InvariantCulture);
+		verticalSpeedDownOnGUI = float.Parse(playName5, CultureInfo.InvariantCulture);
+		targetSpeedAcc = float.Parse(playName6, CultureInfo.InvariantCulture);
+		GameConstants.OpenBigLevel2 = float.Parse(playName7, CultureInfo.InvariantCulture);
 		showOnGUI = false;
 	}
 
@@ -481,9 +482,9 @@ public partial class PlatformerController : MonoBehaviour
 	{
 		if (haveUsedWingFlag)
 		{
-			movement.maxFallSpeed = (int)float.Parse(playName1);
-			verticalSpeedDownOnGUI = float.Parse(playName5);
-			targetSpeedAcc = float.Parse(playName6);
+			movement.maxFallSpeed = (int)float.Parse(playName1, CultureInfo.InvariantCulture);
+			verticalSpeedDownOnGUI = float.Parse(playName5, CultureInfo.InvariantCulture);
+			targetSpeedAcc = float.Parse(playName6, CultureInfo.InvariantCulture);
 			haveUsedWingFlag = false;
 		}
 	}
@@ -520,10 +521,10 @@ public partial class PlatformerController : MonoBehaviour
 			if (haveUseWingFlag)
 			{
 				haveUseWingFlag = false;
-				jump.height = float.Parse(playName2);
-				jump.extraHeight = float.Parse(playName3);
+				jump.height = float.Parse(playName2, CultureInfo.InvariantCulture);
+				jump.extraHeight = float.Parse(playName3, CultureInfo.InvariantCulture);
 				jump.maxMultipleJumpCount = jumpCountNum;
-				verticalSpeedDownOnGUI = float.Parse(playName5);
+				verticalSpeedDownOnGUI = float.Parse(playName5, CultureInfo.InvariantCulture);
 				UpdateEffect(fxWing, false);
 			}
 		}
@@ -944,10 +945,10 @@ public partial class PlatformerController : MonoBehaviour
 	void UpdateJoystick(bool showSpeed, bool showJump) {
 		joystickSpeedEnabled = showSpeed;
 		if (joystickSpeed != null)
-			joystickSpeed.SetVisible(false);
+			joystickSpeed.SetVisible(showSpeed);
 		joystickJumpEnabled = showJump;
 		if (joystickJump != null)
-			joystickJump.SetVisible(false);
+			joystickJump.SetVisible(showJump);
 	}
 
 	void UpdateCameraAttributes(Vector3 speed) {

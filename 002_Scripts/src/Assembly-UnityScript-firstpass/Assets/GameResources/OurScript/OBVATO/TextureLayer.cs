@@ -286,7 +286,7 @@ public class TextureLayer
 		}
 		else if( curFlip == TextureLayerFlipType.Vertical )
 		{
-			mx.SetRow( 1, new UnityEngine.Vector4( 0, -1, 0, rc.height ) );
+			mx.SetRow( 1, new UnityEngine.Vector4( 0, -1, 0, 2*rcAnim.y+rcAnim.height ) );
 		}
 		UnityEngine.GUI.matrix = mx;
 		UnityEngine.Color defColor = UnityEngine.GUI.color;

@@ -136,6 +136,7 @@ public class LevelPanel
 		if (this.visible != visible)
 		{
 			this.visible = visible;
+			// as SetLevelInfo: label, number and stars (2-7) only for a numbered level, the second digit (4) from level 10
 			for (int i = 0; i < layers.Length; i++)
 			{
 				layers[i].SetVisible(visible && (levelIdx >= 0 || i < 2 || i >= 8) && (i != 4 || levelIdx >= 9));

@@ -35,7 +35,7 @@ public static partial class Scenes
 		else if (index == GameConstants.KScreenGame) Game();
 		else if (index == GameConstants.KScreenShop) Shop();
 		else if (index == GameConstants.KScreenOption) Options();
-		else if (index == GameConstants.KScreenAbout) Engine.Log("About has no script in the first commit: the scene is empty");
+		else if (index == GameConstants.KScreenAbout) Engine.Log("About has no script: the scene is empty");
 		else if (index == GameConstants.KScreenFreeCoins) FreeCoins();
 		else if (index == OnlineScene) Online();
 		else Engine.Log("no scene " + index);

@@ -9,7 +9,7 @@ public static partial class Scenes
 	static void Game()
 	{
 		// The camera stays where the dialogs are put (DressRoom: (10, 2, -4), DifficultTip: (10, 3.5, -9)):
-		// no script of the first commit moves it.
+		// no script moves it.
 		Camera cam = MainCamera();
 		cam.transform.localPosition = new Vector3(10, 3.5f, -10);
 		BackgroundManager background = Obj("/Main Camera/Background Manager", 0, 0, 30).AddComponent<BackgroundManager>();

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The game scene's jobs (J9-J12) through the Player: dress and item rooms, the run, pause, level complete;
+// The game scene's jobs through the Player: dress and item rooms, the run, pause, level complete;
 // then the rules they rest on: score and stars, lives and renewal, boxes and package items, unlocks.
 public class GameTests
 {

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using LArray = UnityScript.Lang.Array;
 
-// The splash, Home, Options and Online jobs (J1-J4) and progress kept over a restart (J13), through the
+// The splash, Home, Options and Online jobs and progress kept over a restart, through the
 // Player; then the rules they rest on: save.dat's versions and the unlocks, and the help-control setting.
 public class MenuTests
 {

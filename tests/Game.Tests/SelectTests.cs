@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using LArray = UnityScript.Lang.Array;
 
-// World select (J7) and level select (J8) through the Player, then the rules they rest on: the
+// World select and level select through the Player, then the rules they rest on: the
 // DifficultTip's offers with enough and too few coins, LevelStar against the lock numbers, and which
 // levels stay locked after one is completed or bought.
 public class SelectTests

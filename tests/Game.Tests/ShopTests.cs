@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The Shop (J5) and Free coins (J6) jobs through the Player, then the rules they rest on: enough and
+// The Shop and Free coins jobs through the Player, then the rules they rest on: enough and
 // too few coins for an item, a dress and the bag; the bag's cap at level 5; billing refused unless paid;
 // the tab shown and the way back by the scene that opened the shop.
 public class ShopTests

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-// The first commit places every pickup (coins, diamonds, boxes) in PlatformGenerator.GenerateTool,
+// The game places every pickup (coins, diamonds, boxes) in PlatformGenerator.GenerateTool,
 // and nothing states where life or booster items go (GameLogic.IsGiftEnabled() is never true):
 // this generator places nothing.
 [Serializable]

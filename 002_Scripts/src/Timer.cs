@@ -19,8 +19,7 @@ public class Timer : MonoBehaviour
     {
         for (int i = 0; i < timers.length; i++)
         {
-            var temp1 = (timers[i] as TimerInfo);
-            var info = temp1;
+            var info = timers[i] as TimerInfo;
             if (info.id == id)
             {
                 timers.RemoveAt(i);
@@ -50,7 +49,7 @@ public class Timer : MonoBehaviour
 
     public virtual void Awake()
     {
-        timers = new UnityScript.Lang.Array() as UnityScript.Lang.Array;
+        timers = new UnityScript.Lang.Array();
         return;
     }
 
@@ -59,8 +58,7 @@ public class Timer : MonoBehaviour
         float time = Time.deltaTime;
         for (int i = 0; i < timers.length; i++)
         {
-            var temp2 = (timers[i] as TimerInfo);
-            var info = temp2;
+            var info = timers[i] as TimerInfo;
             if (info.elapse >= 0)
             {
                 info.elapse = (info.elapse + time);
@@ -78,8 +76,7 @@ public class Timer : MonoBehaviour
     {
         for (int i = timers.length - 1; i >= 0; i--)
         {
-            var temp3 = (timers[i] as TimerInfo);
-            var info = temp3;
+            var info = timers[i] as TimerInfo;
             if (info.elapse < 0)
             {
                 timers.RemoveAt(i);

@@ -139,7 +139,7 @@ public static class Utils {
 		File.WriteAllLines(path, lines);
 	}
 
-	// the online services (GameCenterManager) are the local stand-ins, always reachable
+	// the online services (GameCenterManager) count as always reachable
 	public static bool IsNetworkAvailable() {
 		return true;
 	}

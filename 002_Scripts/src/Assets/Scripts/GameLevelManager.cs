@@ -209,7 +209,7 @@ public class GameLevelManager : MonoBehaviour {
      * Game Operation section.
      **********************************************/
     public virtual void OnCurrentLevelComplete() {
-        Array diffGameLevel = GetGameLevel();
+        Array gameLevels = GetGameLevel();
 
         curGameLevel.status = GameLevelStatus.Complete;
         curGameLevel.completeTimes = curGameLevel.completeTimes + 1;
@@ -220,13 +220,13 @@ public class GameLevelManager : MonoBehaviour {
         if (GameConstants.IsLiteVersion()) {
         	nextLevel = Mathf.Min(GameConstants.KLiteAvailLevel - 1, nextLevel);
         }
-        else if (nextLevel >= (diffGameLevel[(int)curGameLevel.difficulty] as Array).length)
+        else if (nextLevel >= (gameLevels[(int)curGameLevel.difficulty] as Array).length)
         {
             nextLevel = 0;
             nextDiff = (GameDifficulty)Mathf.Min((int)GameDifficulty.Survival - 1, (int)curGameLevel.difficulty + 1);
         }
         
-        continueGameLevel = (diffGameLevel[(int)nextDiff] as Array)[nextLevel] as GameLevelInfo;
+        continueGameLevel = (gameLevels[(int)nextDiff] as Array)[nextLevel] as GameLevelInfo;
         hasJustUnlockNormal = false;
         hasJustUnlockHard = false;
         hasJustUnlockSurvival = false;
@@ -241,9 +241,9 @@ public class GameLevelManager : MonoBehaviour {
         }
         
         // Unlock survival mode when complete last Normal level
-        if (curGameLevel.difficulty == GameDifficulty.Normal && curGameLevel.level == (diffGameLevel[(int)curGameLevel.difficulty] as Array).length - 1)
+        if (curGameLevel.difficulty == GameDifficulty.Normal && curGameLevel.level == (gameLevels[(int)curGameLevel.difficulty] as Array).length - 1)
         {
-        	GameLevelInfo survivalLevel = (diffGameLevel[(int)GameDifficulty.Survival] as Array)[0] as GameLevelInfo;
+        	GameLevelInfo survivalLevel = (gameLevels[(int)GameDifficulty.Survival] as Array)[0] as GameLevelInfo;
 			if (survivalLevel.status == GameLevelStatus.Locked) {
 	        	survivalLevel.status = GameLevelStatus.NotComplete;
 	        	hasJustUnlockSurvival = true;

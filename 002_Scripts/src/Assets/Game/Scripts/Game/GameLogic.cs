@@ -172,15 +172,13 @@ public class GameLogic : MonoBehaviour {
 		if (gameLevelManager.GetCurGameLevel().level < 17) {
 			GameConstants.DifficultTipTimes ++;
 			if (GameConstants.DifficultTipTimes >= 2) {
-				GameLevelInfo tmpInfo = gameLevelManager.GetCurGameLevel();
-				UnityScript.Lang.Array tmpArray = gameLevelManager.GetGameLevel();
-				var tmpLevelArray = (tmpArray[(int)tmpInfo.difficulty] as UnityScript.Lang.Array);
-				GameLevelInfo tmpLevelInfo = tmpLevelArray[tmpInfo.level + 1] as GameLevelInfo;
-				if (tmpLevelInfo.status == GameLevelStatus.Locked) {
-					GameObject tmpDifficultTip = GameObject.Find("DifficultTip");
-					tmpDifficultTip.transform.position = new Vector3(10, 3.5f, -9);
-					(tmpDifficultTip.transform.GetComponent(typeof(DifficultTipLevelCtrl)) as DifficultTipLevelCtrl).bigLevel = (int)tmpInfo.difficulty;
-					(tmpDifficultTip.GetComponent(typeof(DifficultTipLevelCtrl)) as DifficultTipLevelCtrl).SetLittleLevelGameNum(tmpInfo.level, tmpInfo.level + 1);
+				GameLevelInfo curInfo = gameLevelManager.GetCurGameLevel();
+				GameLevelInfo nextLevelInfo = (gameLevelManager.GetGameLevel()[(int)curInfo.difficulty] as UnityScript.Lang.Array)[curInfo.level + 1] as GameLevelInfo;
+				if (nextLevelInfo.status == GameLevelStatus.Locked) {
+					GameObject difficultTip = GameObject.Find("DifficultTip");
+					difficultTip.transform.position = new Vector3(10, 3.5f, -9);
+					(difficultTip.transform.GetComponent(typeof(DifficultTipLevelCtrl)) as DifficultTipLevelCtrl).bigLevel = (int)curInfo.difficulty;
+					(difficultTip.GetComponent(typeof(DifficultTipLevelCtrl)) as DifficultTipLevelCtrl).SetLittleLevelGameNum(curInfo.level, curInfo.level + 1);
 					screenConrol.active = false;
 					gameObject.active = false;
 					showGUI = false;
@@ -570,13 +568,13 @@ public class GameLogic : MonoBehaviour {
 			timer.AddTimer(TimerId.KSwitchBackground, 0.6f);
 			return true;
 		} else {
-			int nextDifficulty;
+			int nextLevel;
 			if (GameConstants.IsLiteVersion()) {
-				nextDifficulty = Mathf.Min(GameConstants.KLiteAvailLevel - 1, info.level + 1);
+				nextLevel = Mathf.Min(GameConstants.KLiteAvailLevel - 1, info.level + 1);
 			} else {
-				nextDifficulty = Mathf.Min(GameConstants.KMaxLevel - 1, info.level + 1);
+				nextLevel = Mathf.Min(GameConstants.KMaxLevel - 1, info.level + 1);
 			}
-			GameLevelInfo newInfo = (gameLevels[(int)info.difficulty] as UnityScript.Lang.Array)[nextDifficulty] as GameLevelInfo;
+			GameLevelInfo newInfo = (gameLevels[(int)info.difficulty] as UnityScript.Lang.Array)[nextLevel] as GameLevelInfo;
 			if (!System.Object.ReferenceEquals(newInfo, info)) {
 				gameLevelManager.SetCurGameLevel(newInfo);
 				return true;
@@ -683,15 +681,15 @@ public class GameLogic : MonoBehaviour {
 	}
 	
 	private void PlayCompleteEffect() {
-		GameObject gameItemContainer = GameObject.Find("/Game Item Container/Home End(Clone)") as GameObject;
-		if (gameItemContainer != null) {
-			HomeEnd homeEnd = gameItemContainer.GetComponent(typeof(HomeEnd)) as HomeEnd;
+		GameObject homeEndGo = GameObject.Find("/Game Item Container/Home End(Clone)");
+		if (homeEndGo != null) {
+			HomeEnd homeEnd = homeEndGo.GetComponent(typeof(HomeEnd)) as HomeEnd;
 			homeEnd.Shake();
 		}
 
 		if (fxMatchEndChickenHenPrefab != null) {
 			fxMatchEndChickenHen = Instantiate(fxMatchEndChickenHenPrefab) as GameObject;
-			fxMatchEndChickenHen.transform.localPosition = gameItemContainer.transform.position + new Vector3(0, 1, 0);
+			fxMatchEndChickenHen.transform.localPosition = homeEndGo.transform.position + new Vector3(0, 1, 0);
 		}
 	}
 	

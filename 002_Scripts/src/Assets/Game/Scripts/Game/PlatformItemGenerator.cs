@@ -1,9 +1,8 @@
 using System;
 using UnityEngine;
 
-// The game places every pickup (coins, diamonds, boxes) in PlatformGenerator.GenerateTool,
-// and nothing states where life or booster items go (GameLogic.IsGiftEnabled() is never true):
-// this generator places nothing.
+// PlatformGenerator.GenerateTool places every pickup (coins, diamonds, boxes), and
+// GameLogic.IsGiftEnabled() is never true: this generator places nothing.
 [Serializable]
 public class PlatformItemGenerator : MonoBehaviour {
 	public virtual void SetDifficulty(GameLevelInfo info) {

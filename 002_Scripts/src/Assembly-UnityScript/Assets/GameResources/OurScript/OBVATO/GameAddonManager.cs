@@ -34,12 +34,12 @@ public class GameAddonManager : UnityEngine.MonoBehaviour
 		for( int i=0; i<dressAvailable.Length; ++i ) dressAvailable[i] = false;
 		GameLevelInfo curGameLevel = gameLevelManager.GetCurGameLevel(),
 						gameLevel;
-		UnityScript.Lang.Array minigames = gameLevelManager.GetGameLevel();
+		UnityScript.Lang.Array gameLevels = gameLevelManager.GetGameLevel();
 		bool needSave = false;
 		GameLogic gameLogic = GetComponent( typeof( GameLogic ) ) as GameLogic;
 		dressAvailable[GameConstants.KDressItemNone] = true;
 			
-		gameLevel = (minigames[0] as UnityScript.Lang.Array)[2] as GameLevelInfo;
+		gameLevel = (gameLevels[(int)GameDifficulty.Easy] as UnityScript.Lang.Array)[2] as GameLevelInfo;
 		if( UnityEngine.PlayerPrefs.GetInt( "RedCloudNum", 0 ) == 1 )
 		{
 			gameLevel.dressUnlocked = 1;
@@ -58,7 +58,7 @@ public class GameAddonManager : UnityEngine.MonoBehaviour
 				dressAvailable[GameConstants.KDressItemIndian] = true;
 			}
 		}
-		gameLevel = (minigames[0] as UnityScript.Lang.Array)[6] as GameLevelInfo;
+		gameLevel = (gameLevels[(int)GameDifficulty.Easy] as UnityScript.Lang.Array)[6] as GameLevelInfo;
 		if( UnityEngine.PlayerPrefs.GetInt( "EinsteinNum", 0 ) == 1 )
 		{
 			gameLevel.dressUnlocked = 1;
@@ -78,7 +78,7 @@ public class GameAddonManager : UnityEngine.MonoBehaviour
 				dressAvailable[GameConstants.KDressItemDoctor] = true;
 			}
 		}
-		gameLevel = (minigames[1] as UnityScript.Lang.Array)[4] as GameLevelInfo;
+		gameLevel = (gameLevels[(int)GameDifficulty.Normal] as UnityScript.Lang.Array)[4] as GameLevelInfo;
 		if( UnityEngine.PlayerPrefs.GetInt( "HHoganNum", 0 ) == 1 )
 		{
 			gameLevel.dressUnlocked = 1;
@@ -98,7 +98,7 @@ public class GameAddonManager : UnityEngine.MonoBehaviour
 				dressAvailable[GameConstants.KDressItemAmerica] = true;
 			}
 		}
-		gameLevel = (minigames[1] as UnityScript.Lang.Array)[12] as GameLevelInfo;
+		gameLevel = (gameLevels[(int)GameDifficulty.Normal] as UnityScript.Lang.Array)[12] as GameLevelInfo;
 		if( UnityEngine.PlayerPrefs.GetInt( "QianNum", 0 ) == 1 )
 		{
 			gameLevel.dressUnlocked = 1;
@@ -118,7 +118,7 @@ public class GameAddonManager : UnityEngine.MonoBehaviour
 				dressAvailable[GameConstants.KDressItemChina] = true;
 			}
 		}
-		gameLevel = (minigames[2] as UnityScript.Lang.Array)[3] as GameLevelInfo;
+		gameLevel = (gameLevels[(int)GameDifficulty.Hard] as UnityScript.Lang.Array)[3] as GameLevelInfo;
 		if( UnityEngine.PlayerPrefs.GetInt( "WasabiNum", 0 ) == 1 )
 		{
 			gameLevel.dressUnlocked = 1;

@@ -142,9 +142,9 @@ public class PlatformGenerator : MonoBehaviour
 		
 				float difficulty01;
 				if (GameConstants.IsLiteVersion())
-					difficulty01 = (float)((float)info.level / (float)(GameConstants.KLiteAvailLevel - 1));
+					difficulty01 = (float)info.level / (GameConstants.KLiteAvailLevel - 1);
 				else
-					difficulty01 = (float)((float)info.level / (float)(GameConstants.KMaxLevel - 1));
+					difficulty01 = (float)info.level / (GameConstants.KMaxLevel - 1);
 			
 				int offset;
 				if (info.difficulty == GameDifficulty.Easy)
@@ -344,7 +344,7 @@ public class PlatformGenerator : MonoBehaviour
 				return new Vector2(-1f, -1f);
 		}
 	
-		public virtual Vector2 FindSafeBinkPoint(Vector2 from)
+		public virtual Vector2 FindSafeBlinkPoint(Vector2 from)
 		{
 				if (from.x >= GetFinalSafePos())
 						return new Vector2(GetFinalSafePos(), 0f);
@@ -404,17 +404,17 @@ public class PlatformGenerator : MonoBehaviour
 		void SetLowestPos(Vector2 pos) { platformLowestPos = pos; }
 
 		void GenerateCoin(GameObject platformGameObject, Vector3 coinPosition, Vector3 translatePosition){
-				GameObject c = Instantiate(CoinPrefab, coinPosition, Quaternion.identity) as GameObject;
-				((PickupCtrl)c.transform.FindChild("Item").GetComponent(typeof(PickupCtrl))).gameLogic = gameLogic;
-				c.transform.Translate(translatePosition);
-				c.transform.parent = platformGameObject.transform;
+				GameObject coin = Instantiate(CoinPrefab, coinPosition, Quaternion.identity) as GameObject;
+				((PickupCtrl)coin.transform.FindChild("Item").GetComponent(typeof(PickupCtrl))).gameLogic = gameLogic;
+				coin.transform.Translate(translatePosition);
+				coin.transform.parent = platformGameObject.transform;
 		}
 
 		void GenerateDiamond(GameObject platformGameObject, Vector3 coinPosition, Vector3 translatePosition){
-				GameObject d = Instantiate(DiamondPrefab, coinPosition, Quaternion.identity) as GameObject;
-				((PickupCtrl)d.transform.FindChild("Item").GetComponent(typeof(PickupCtrl))).gameLogic = gameLogic;
-				d.transform.Translate(translatePosition);
-				d.transform.parent = platformGameObject.transform;
+				GameObject diamond = Instantiate(DiamondPrefab, coinPosition, Quaternion.identity) as GameObject;
+				((PickupCtrl)diamond.transform.FindChild("Item").GetComponent(typeof(PickupCtrl))).gameLogic = gameLogic;
+				diamond.transform.Translate(translatePosition);
+				diamond.transform.parent = platformGameObject.transform;
 		}
 
 		void GenerateCoinFormation(GameObject platformGameObject, Vector3 coinPosition, int coinHeight)
@@ -505,27 +505,26 @@ public class PlatformGenerator : MonoBehaviour
 				}
 		}
 
-		int GetProbabilityFromArray(Array array, int level, int levelNum)
+		int GetProbabilityFromArray(Array array, int level, int choiceCount)
 		{
-				int offset = levelNum * level + (curDifficulty) * levelNum*18;
-				if (levelNum + offset > array.length) {
-						print ("Out of probability array!:" + levelNum + "," + offset + "," + array.length);
+				int offset = choiceCount * level + (curDifficulty) * choiceCount*GameConstants.KMaxLevel;
+				if (choiceCount + offset > array.length) {
+						print ("Out of probability array!:" + choiceCount + "," + offset + "," + array.length);
 						return 0;
 				}
 				int result = 0;
 				float randomNum = Random.Range(1,10);
-				for (result = 0; result < levelNum; result++){
+				for (result = 0; result < choiceCount; result++){
 						randomNum = RandomTool(randomNum, System.Convert.ToSingle(array[result + offset]));
 						if (randomNum <= 0)
 								break;
 				}
-				return result == levelNum ? 0 : result+1;
+				return result == choiceCount ? 0 : result+1;
 		}
 
 		int GetCoinOtherProbability (int toolHeight, int level)
 		{
-				int heightDiff = toolHeight+1;
-				return heightDiff;
+				return toolHeight+1;
 		}
 
 		void GenerateTool(GameObject platformGameObject, Vector3 coinPosition, int level)
@@ -540,15 +539,15 @@ public class PlatformGenerator : MonoBehaviour
 						if(platformCount%BoxPlatformNum == BoxPlatformNum-1 ) {
 								BoxProbability = GetProbabilityFromArray (ProbabilityFile.ShowBoxProbabilityArray, level, 1); 
 								if(BoxProbability >0 ){
-										GameObject B = Instantiate (BoxPrefab, coinPosition, Quaternion.identity) as GameObject;
+										GameObject box = Instantiate (BoxPrefab, coinPosition, Quaternion.identity) as GameObject;
 										if(curDifficulty ==2)
-												B.transform.FindChild ("Item").renderer.material.mainTexture = boxTextureLevel3;
-										((PickupCtrl)B.transform.FindChild("Item").GetComponent(typeof(PickupCtrl))).gameLogic = gameLogic;
-										((PickupCtrl)B.transform.FindChild("Item").GetComponent(typeof(PickupCtrl))).BoxType = GetProbabilityFromArray (ProbabilityFile.BoxProbabilityArray, level, 7);
+												box.transform.FindChild ("Item").renderer.material.mainTexture = boxTextureLevel3;
+										((PickupCtrl)box.transform.FindChild("Item").GetComponent(typeof(PickupCtrl))).gameLogic = gameLogic;
+										((PickupCtrl)box.transform.FindChild("Item").GetComponent(typeof(PickupCtrl))).BoxType = GetProbabilityFromArray (ProbabilityFile.BoxProbabilityArray, level, 7);
 										height = GetProbabilityFromArray (ProbabilityFile.CoinHeightProbabilityArray, level, 5); 
 										height = GetCoinOtherProbability (height, level);
-										B.transform.Translate(-2, height+4, 0);
-										B.transform.parent = platformGameObject.transform;
+										box.transform.Translate(-2, height+4, 0);
+										box.transform.parent = platformGameObject.transform;
 										haveSet =true;
 								}
 						}
@@ -596,7 +595,7 @@ public class PlatformGenerator : MonoBehaviour
 				float generatorCheckPoint = cur.targetScore <= 0 ? cur.checkPoint + gameLogic.matchStartPoint.x : (
 						cur.targetScore + gameLogic.matchStartPoint.x
 				);
-				Vector2 localPos = newPos;
+				Vector2 lowestPos = newPos;
 				GameObject block = null;
 				Vector2 flatToRight = new Vector2(6.0f,0);
 				Vector2 upToRight = new Vector2(6.0f,2.0f);
@@ -626,13 +625,13 @@ public class PlatformGenerator : MonoBehaviour
 						}
 						//generate coins or tools for every block global coordinates
 
-						Vector2 globalCor = newPos + currentOffset;
-						info.AddTileInfo((PlatformType) found, globalCor);
-						GenerateTool (platformGameObject, new Vector3 (globalCor.x, globalCor.y, 0), cur.level);
+						Vector2 globalPos = newPos + currentOffset;
+						info.AddTileInfo((PlatformType) found, globalPos);
+						GenerateTool (platformGameObject, new Vector3 (globalPos.x, globalPos.y, 0), cur.level);
 						// track the lowest position of the platform
-						if (globalCor.y < localPos.y)
-								localPos = globalCor; 
-						if (!finalPlatform && globalCor.x + platformRoom >= generatorCheckPoint) {
+						if (globalPos.y < lowestPos.y)
+								lowestPos = globalPos; 
+						if (!finalPlatform && globalPos.x + platformRoom >= generatorCheckPoint) {
 								finalPlatform = true;
 						}
 				previousFound = found;
@@ -648,7 +647,7 @@ public class PlatformGenerator : MonoBehaviour
 						{
 								int height = GetProbabilityFromArray (ProbabilityFile.CoinHeightProbabilityArray, cur.level, 5);  
 								height = GetCoinOtherProbability (height, cur.level);
-								GenerateCoinFormation (platformGameObject, new Vector3 (globalCor.x + 6, globalCor.y, 0), height);
+								GenerateCoinFormation (platformGameObject, new Vector3 (globalPos.x + 6, globalPos.y, 0), height);
 								needGenerateCoinInNoneFlag = false;
 						}
 				}
@@ -658,10 +657,10 @@ public class PlatformGenerator : MonoBehaviour
 				info.platform = platformGameObject;
 				info.startPos = newPos;
 				info.endPos = lastPlatformPos;
-				info.lowestPos = localPos;
+				info.lowestPos = lowestPos;
 				allPlatforms.Add(info);
-				if (localPos.y < platformLowestPosInOneGeneration.y)
-						platformLowestPosInOneGeneration = localPos;
+				if (lowestPos.y < platformLowestPosInOneGeneration.y)
+						platformLowestPosInOneGeneration = lowestPos;
 
 				float remainingLength = minLength - currentOffset.x;
 				if (!finalPlatform && remainingLength > 0)
@@ -680,7 +679,7 @@ public class PlatformGenerator : MonoBehaviour
 				float generatorCheckPoint = cur.targetScore <= 0 ? cur.checkPoint + gameLogic.matchStartPoint.x : (
 						cur.targetScore + gameLogic.matchStartPoint.x
 				);
-				Vector2 localPos = newPos;
+				Vector2 lowestPos = newPos;
 				GameObject block = null;
 				Vector2 currentOffset = new Vector2(0f, 0f);
 				Vector2 betweenSetOffset = new Vector2(6f, 0f);
@@ -702,8 +701,8 @@ public class PlatformGenerator : MonoBehaviour
 								GenerateTool (platformGameObject, new Vector3 (globalPos.x, globalPos.y, 0), cur.level);
 								info.AddTileInfo(subpattern.type, globalPos);
 								// track the lowest position of the platform
-								if (globalPos.y < localPos.y)
-									localPos = globalPos; 
+								if (globalPos.y < lowestPos.y)
+									lowestPos = globalPos; 
 								if (!finalPlatform && globalPos.x + platformRoom >= generatorCheckPoint)
 								{
 										finalPlatform = true;
@@ -716,13 +715,13 @@ public class PlatformGenerator : MonoBehaviour
 				info.platform = platformGameObject;
 				info.startPos = newPos;
 				info.endPos = lastPlatformPos;
-				info.lowestPos = localPos;
+				info.lowestPos = lowestPos;
 				info.dangerType = (cur.difficulty == GameDifficulty.Easy ? 1000 : 
 				                  (cur.difficulty == GameDifficulty.Normal || (cur.difficulty == GameDifficulty.Survival && pattern != dangerPlatformPatternHard1) ? 2000 : 
 				                   3000)) + MapDangerPatternToInt(cur.difficulty, pattern) * 100 + Mathf.Clamp(patternRepeatCount, 0, 9) * 10 + Mathf.Clamp(pattern.Length, 0, 9);
 				allPlatforms.Add(info);
-				if (localPos.y < platformLowestPosInOneGeneration.y)
-					platformLowestPosInOneGeneration = localPos;
+				if (lowestPos.y < platformLowestPosInOneGeneration.y)
+					platformLowestPosInOneGeneration = lowestPos;
 		}
 
 		void GenerateSafePlatform(Vector2 newPos, int tileCount = -1)
@@ -738,7 +737,7 @@ public class PlatformGenerator : MonoBehaviour
 				float generatorCheckPoint = cur.targetScore <= 0 ? cur.checkPoint + gameLogic.matchStartPoint.x : (
 						cur.targetScore + gameLogic.matchStartPoint.x
 				);
-				Vector2 localPos = safePilePos;
+				Vector2 lowestPos = safePilePos;
 				int length = (int) (tileCount > 0 ? tileCount : ((generatorCheckPoint - safePilePos.x) / betweenSetOffset.x + 4f));
 				GameObject block = null;
 				Vector2 currentOffset = new Vector2(0f, 0f);
@@ -757,10 +756,10 @@ public class PlatformGenerator : MonoBehaviour
 				info.platform = platformGameObject;
 				info.startPos = safePilePos;
 				info.endPos = lastPlatformPos;
-				info.lowestPos = localPos;
+				info.lowestPos = lowestPos;
 				allPlatforms.Add(info);
-				if (localPos.y < platformLowestPosInOneGeneration.y)
-					platformLowestPosInOneGeneration = localPos;
+				if (lowestPos.y < platformLowestPosInOneGeneration.y)
+					platformLowestPosInOneGeneration = lowestPos;
 		}
 
 		void ConnectPlatforms(float fromPos)
@@ -776,7 +775,7 @@ public class PlatformGenerator : MonoBehaviour
 								// Connect to previous platform
 								if (i == 0) startPos = gameLogic.platformStartPoint;
 								else startPos = ((PlatformInfo) allPlatforms[i - 1]).endPos;
-								endPos = (Vector2)(info.startPos + (Vector3)DangerTileOffset(info, 0));
+								endPos = info.startPos + (Vector3)DangerTileOffset(info, 0);
 								info.bridge = CreateBridge(startPos, endPos, info.platform.name, transform);
 								// Connect to previous danger tile
 								if (info.dangerType > 0)
@@ -858,12 +857,12 @@ public class PlatformGenerator : MonoBehaviour
 						mapArray.Add(dangerPlatformPatternHard2);
 				}
 
-				int mapReuslt = 0;
+				int patternIndex = 0;
 				for (int i = 0; i < mapArray.length; i++) if (mapArray[i] == pattern)
 				{
-						mapReuslt = i;
+						patternIndex = i;
 						break;
 				}
-				return mapReuslt;
+				return patternIndex;
 		}
 }

@@ -1,12 +1,12 @@
 using UnityScript.Lang;
 
 // The chances that PlatformGenerator.GetProbabilityFromArray reads: for each difficulty (Easy, Normal,
-// Hard, Survival) and each of its 18 levels, one value a choice, at levelNum * level + difficulty * levelNum * 18.
+// Hard, Survival) and each of its 18 levels, one value a choice, at choiceCount * level + difficulty * choiceCount * KMaxLevel.
 // Each choice of a list has the same chance; a "show" value (one choice) shows half of the time.
 public static class ProbabilityFile
 {
 	const int KDifficultyCount = 4;
-	const int KLevelCount = 18;
+	const int KLevelCount = GameConstants.KMaxLevel;
 
 	public static Array CoinHeightProbabilityArray;	// 5 heights
 	public static Array ShowBoxProbabilityArray;	// show a box or not

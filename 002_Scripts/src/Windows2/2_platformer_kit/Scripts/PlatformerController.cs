@@ -64,16 +64,16 @@ public partial class PlatformerController : MonoBehaviour
 	Timer timer;
 	int dress = GameConstants.KDressItemNone;
 	int curDifficulty;
-	string playName1 = "10.0"; //Max Speed, 最大速度
-	string playName2 = "1.0"; //Height,游戏起始高度
-	string playName3 = "4.1"; //extra height, 多段跳极限高度
-	string playName4 = "0.6"; //verticalSpeedUpOnGUI, 角色上升速度
-	string playName5 = "1.0"; //verticalSpeedDownOnGUI, 角色下降速度
-	string playName6 = "15.0"; //targetSpeedAcc, 角色加速度
-	string playName7 = "0.0"; //进入大关卡的控制
+	string maxFallSpeedText = "10.0"; //Max Speed, 最大速度
+	string jumpHeightText = "1.0"; //Height,游戏起始高度
+	string jumpExtraHeightText = "4.1"; //extra height, 多段跳极限高度
+	string verticalSpeedUpText = "0.6"; //verticalSpeedUpOnGUI, 角色上升速度
+	string verticalSpeedDownText = "1.0"; //verticalSpeedDownOnGUI, 角色下降速度
+	string targetSpeedAccText = "15.0"; //targetSpeedAcc, 角色加速度
+	string openBigLevel2Text = "0.0"; //进入大关卡的控制
 	bool haveUseBoxValue;
 	bool haveUsedWingFlag = true;
-	int jumpCountNum = 1;
+	int savedMaxMultipleJumpCount = 1;
 	bool haveUseBlinkFlag;
 	bool haveUseFuelFlag;
 
@@ -85,17 +85,17 @@ public partial class PlatformerController : MonoBehaviour
 		controller = (CharacterController)GetComponent(typeof(CharacterController));
 		timer = (Timer)GetComponent(typeof(Timer));
 		movement.container = this;
-		float val = Utils.GetScreenResProfile() != GameConstants.KScreenRes320480 ? 1.0f : 0.5f;
+		float uiScale = Utils.GetScreenResProfile() != GameConstants.KScreenRes320480 ? 1.0f : 0.5f;
 		if (texSpeed != null)
 			joystickSpeed =
 				new TextureLayer(0,
-					new Rect(-50 * val, (Screen.height - texSpeed.height * 0.8f * val),
-						texSpeed.width * 0.8f * val, texSpeed.height * 0.8f * val), texSpeed);
+					new Rect(-50 * uiScale, (Screen.height - texSpeed.height * 0.8f * uiScale),
+						texSpeed.width * 0.8f * uiScale, texSpeed.height * 0.8f * uiScale), texSpeed);
 		if (texJump != null)
 			joystickJump =
 				new TextureLayer(0,
-					new Rect((Screen.width - texJump.width * val + 50 * val), (Screen.height - texJump.height * 0.8f * val),
-						texJump.width * 0.8f * val, texJump.height * 0.8f * val), texJump);
+					new Rect((Screen.width - texJump.width * uiScale + 50 * uiScale), (Screen.height - texJump.height * 0.8f * uiScale),
+						texJump.width * 0.8f * uiScale, texJump.height * 0.8f * uiScale), texJump);
 		fxTrail = transform.Find("Effect/Trail").gameObject;
 		fxInAir = transform.Find("Effect/In Air").gameObject;
 		fxPlatformDust = transform.Find("Effect/Platform Dust").gameObject;
@@ -108,7 +108,7 @@ public partial class PlatformerController : MonoBehaviour
 		fxMagent = transform.Find("Effect/Magent").gameObject;
 		fxWing = transform.Find("Effect/Wing").gameObject;
 		UpdateEffect(null, false);
-		spawnPoint = (Vector3)gameLogic.characterHomePoint;
+		spawnPoint = gameLogic.characterHomePoint;
 		GameDifficulty difficulty = gameLevelManager.GetCurGameLevel().difficulty;
 		if (difficulty == GameDifficulty.Easy)
 			curDifficulty = 0;
@@ -189,10 +189,10 @@ public partial class PlatformerController : MonoBehaviour
 			fallCliffAnimTick += Time.deltaTime;
 		if (boosterEffectTick >= 0) {
 			boosterEffectTick += Time.deltaTime;
-			float val = 1.0f - boosterEffectTick / GameConstants.KItemBoosterEffectDuration;
+			float progress = 1.0f - boosterEffectTick / GameConstants.KItemBoosterEffectDuration;
 			bool showAlert = boosterEffectTick >= GameConstants.KItemBoosterEffectDuration - GameConstants.KItemBoosterEffectGoneWarningAhead;
-			matchInfo.UpdateItemProgress(val, showAlert);
-			if (val <= 0)
+			matchInfo.UpdateItemProgress(progress, showAlert);
+			if (progress <= 0)
 				boosterEffectTick = -1.0f;
 		}
 		if (boxValueEffectTick >= 0) {
@@ -200,10 +200,10 @@ public partial class PlatformerController : MonoBehaviour
 			int BOX_VALUE_DURATION = (int)GameConstants.KBoxValueDuration;
 			if (haveUseMagentFlag) BOX_VALUE_DURATION = (int)GameConstants.KItemBoosterEffectDuration;
 			if (haveUseWingFlag) BOX_VALUE_DURATION = (int)GameConstants.KItemBoosterEffectDuration;
-			float val = 1.0f - boxValueEffectTick / BOX_VALUE_DURATION;
+			float progress = 1.0f - boxValueEffectTick / BOX_VALUE_DURATION;
 			bool showAlert = boxValueEffectTick >= BOX_VALUE_DURATION;
-			matchInfo.UpdateItemProgress(val, showAlert);
-			if (val <= 0)
+			matchInfo.UpdateItemProgress(progress, showAlert);
+			if (progress <= 0)
 				boxValueEffectTick = -1.0f;
 		}
 		UpdateCameraAttributes(movement.velocity);
@@ -223,14 +223,14 @@ public partial class PlatformerController : MonoBehaviour
 
 	public virtual void UpdateValue() {
 		if (curDifficulty == 1) {
-			playName1 = "6.0"; //Max Speed, 最大速度
-			playName2 = "0.8"; //Height,游戏起始高度
-			playName3 = "2.1"; //extra height, 多段跳极限高度
+			maxFallSpeedText = "6.0"; //Max Speed, 最大速度
+			jumpHeightText = "0.8"; //Height,游戏起始高度
+			jumpExtraHeightText = "2.1"; //extra height, 多段跳极限高度
 		} else if (curDifficulty == 2) {
-			playName1 = "15.0"; //Max Speed, 最大速度
-			playName2 = "0.8"; //Height,游戏起始高度
-			playName3 = "3.1"; //extra height, 多段跳极限高度
-			playName6 = "18.0";
+			maxFallSpeedText = "15.0"; //Max Speed, 最大速度
+			jumpHeightText = "0.8"; //Height,游戏起始高度
+			jumpExtraHeightText = "3.1"; //extra height, 多段跳极限高度
+			targetSpeedAccText = "18.0";
 		}
 	}
 
@@ -248,13 +248,13 @@ public partial class PlatformerController : MonoBehaviour
 
 	//recover character's giftbox attribute
 	public virtual void LoadOnGUIValue() {
-		movement.maxFallSpeed = (int)float.Parse(playName1, CultureInfo.InvariantCulture);
-		jump.height = float.Parse(playName2, CultureInfo.InvariantCulture);
-		jump.extraHeight = float.Parse(playName3, CultureInfo.InvariantCulture);
-		verticalSpeedUpOnGUI = float.Parse(playName4, CultureInfo.InvariantCulture);
-		verticalSpeedDownOnGUI = float.Parse(playName5, CultureInfo.InvariantCulture);
-		targetSpeedAcc = float.Parse(playName6, CultureInfo.InvariantCulture);
-		GameConstants.OpenBigLevel2 = float.Parse(playName7, CultureInfo.InvariantCulture);
+		movement.maxFallSpeed = (int)float.Parse(maxFallSpeedText, CultureInfo.InvariantCulture);
+		jump.height = float.Parse(jumpHeightText, CultureInfo.InvariantCulture);
+		jump.extraHeight = float.Parse(jumpExtraHeightText, CultureInfo.InvariantCulture);
+		verticalSpeedUpOnGUI = float.Parse(verticalSpeedUpText, CultureInfo.InvariantCulture);
+		verticalSpeedDownOnGUI = float.Parse(verticalSpeedDownText, CultureInfo.InvariantCulture);
+		targetSpeedAcc = float.Parse(targetSpeedAccText, CultureInfo.InvariantCulture);
+		GameConstants.OpenBigLevel2 = float.Parse(openBigLevel2Text, CultureInfo.InvariantCulture);
 		showOnGUI = false;
 	}
 
@@ -331,7 +331,7 @@ public partial class PlatformerController : MonoBehaviour
 			SetStatus(statusLast);
 			return;
 		}
-		bool isSameStatus = this.status == CharacterStatus.LastStatus;
+		bool isRestoringLastStatus = this.status == CharacterStatus.LastStatus;
 		if (status == CharacterStatus.Pause) {
 			canControl = false;
 			statusLast = this.status;
@@ -372,9 +372,9 @@ public partial class PlatformerController : MonoBehaviour
 				statusNext = CharacterStatus.AutoRun;
 				Vector2 renewPos = platformGenerator.FindSafeRenewPoint(lastGroundedPosition);
 				if (renewPos.x >= 0) {
-					transform.position = (Vector3)(renewPos + new Vector2(0, 4));
+					transform.position = renewPos + new Vector2(0, 4);
 				} else {
-					transform.position = (Vector3)(gameLogic.characterRenewPoint + new Vector2(0, 4));
+					transform.position = gameLogic.characterRenewPoint + new Vector2(0, 4);
 				}
 				saveLifeFlag = true;
 			}
@@ -400,14 +400,14 @@ public partial class PlatformerController : MonoBehaviour
 			timer.Pause();
 		else timer.Resume();
 		if (status == CharacterStatus.FallCliff) {
-			if (!isSameStatus)
+			if (!isRestoringLastStatus)
 				timer.AddTimer(TimerId.KFallCliffDeath, 2);
 			fallCliffAnimTick = 0;
 		} else {
 			fallCliffAnimTick = -1;
 		}
 		if (status == CharacterStatus.AutoRunNoFallBoost) {
-			if (!isSameStatus) {
+			if (!isRestoringLastStatus) {
 				timer.RemoveTimer(TimerId.KChangeBoxValue);
 				timer.RemoveTimer(TimerId.KAutoRunNoFallBoost);
 				timer.RemoveTimer(TimerId.KAutoRunNoFallBoostRestoreJump);
@@ -427,7 +427,7 @@ public partial class PlatformerController : MonoBehaviour
 				CanUseFuelFlag = true;
 			}
 		} else if (status == CharacterStatus.ChangeBoxValue) {
-			if (!isSameStatus) {
+			if (!isRestoringLastStatus) {
 				timer.RemoveTimer(TimerId.KChangeBoxValue);
 				timer.RemoveTimer(TimerId.KAutoRunNoFallBoost);
 				timer.RemoveTimer(TimerId.KAutoRunNoFallBoostRestoreJump);
@@ -482,9 +482,9 @@ public partial class PlatformerController : MonoBehaviour
 	{
 		if (haveUsedWingFlag)
 		{
-			movement.maxFallSpeed = (int)float.Parse(playName1, CultureInfo.InvariantCulture);
-			verticalSpeedDownOnGUI = float.Parse(playName5, CultureInfo.InvariantCulture);
-			targetSpeedAcc = float.Parse(playName6, CultureInfo.InvariantCulture);
+			movement.maxFallSpeed = (int)float.Parse(maxFallSpeedText, CultureInfo.InvariantCulture);
+			verticalSpeedDownOnGUI = float.Parse(verticalSpeedDownText, CultureInfo.InvariantCulture);
+			targetSpeedAcc = float.Parse(targetSpeedAccText, CultureInfo.InvariantCulture);
 			haveUsedWingFlag = false;
 		}
 	}
@@ -510,7 +510,7 @@ public partial class PlatformerController : MonoBehaviour
 				UpdateEffect(fxWing, true);
 
 				jump.height = 2;
-				jumpCountNum = jump.maxMultipleJumpCount;
+				savedMaxMultipleJumpCount = jump.maxMultipleJumpCount;
 				jump.maxMultipleJumpCount = 1000;
 				jump.extraHeight = 1;
 				verticalSpeedDownOnGUI = 0.05f;
@@ -521,10 +521,10 @@ public partial class PlatformerController : MonoBehaviour
 			if (haveUseWingFlag)
 			{
 				haveUseWingFlag = false;
-				jump.height = float.Parse(playName2, CultureInfo.InvariantCulture);
-				jump.extraHeight = float.Parse(playName3, CultureInfo.InvariantCulture);
-				jump.maxMultipleJumpCount = jumpCountNum;
-				verticalSpeedDownOnGUI = float.Parse(playName5, CultureInfo.InvariantCulture);
+				jump.height = float.Parse(jumpHeightText, CultureInfo.InvariantCulture);
+				jump.extraHeight = float.Parse(jumpExtraHeightText, CultureInfo.InvariantCulture);
+				jump.maxMultipleJumpCount = savedMaxMultipleJumpCount;
+				verticalSpeedDownOnGUI = float.Parse(verticalSpeedDownText, CultureInfo.InvariantCulture);
 				UpdateEffect(fxWing, false);
 			}
 		}
@@ -541,14 +541,14 @@ public partial class PlatformerController : MonoBehaviour
 
 	public virtual void Blink(Vector3 changePosition)
 	{
-		Vector2 renewPos = platformGenerator.FindSafeBinkPoint(lastGroundedPosition + changePosition);
+		Vector2 renewPos = platformGenerator.FindSafeBlinkPoint(lastGroundedPosition + changePosition);
 		if (renewPos.x >= 0)
 		{
-			transform.position = (Vector3)(renewPos + new Vector2(0, 4));
+			transform.position = renewPos + new Vector2(0, 4);
 		}
 		else
 		{
-			transform.position = (Vector3)(gameLogic.characterRenewPoint + new Vector2(0, 4));
+			transform.position = gameLogic.characterRenewPoint + new Vector2(0, 4);
 		}
 	}
 
@@ -641,16 +641,16 @@ public partial class PlatformerController : MonoBehaviour
 		for (int i = 0; i < (GameConstants.KDressKeys).Length; i++)
 		{
 			string dressKey = GameConstants.KDressKeys[i];
-			Transform o = transform.Find("chicken_" + dressKey);
-			if (o != null)
+			Transform dressPart = transform.Find("chicken_" + dressKey);
+			if (dressPart != null)
 			{
 				if (key == dressKey)
 				{
-					o.gameObject.active = true;
-					dressChickenHat = o.gameObject;
+					dressPart.gameObject.active = true;
+					dressChickenHat = dressPart.gameObject;
 					dress = i;
 				}
-				else o.gameObject.active = false;
+				else dressPart.gameObject.active = false;
 			}
 		}
 		if (dressChickenHat == null)
@@ -658,26 +658,26 @@ public partial class PlatformerController : MonoBehaviour
 
 		//change chicken skin
 		String pfKey = "iphone";
-		Material res0 = Resources.Load("Chicken Dress/" + key + "/body" + " mtl") as Material;
-		if (transform.Find("chicken_body") != null && res0 != null)
+		Material bodyMaterial = Resources.Load("Chicken Dress/" + key + "/body" + " mtl") as Material;
+		if (transform.Find("chicken_body") != null && bodyMaterial != null)
 		{
 			GameObject chickenBody = transform.Find("chicken_body").gameObject;
-			chickenBody.renderer.material = res0;
+			chickenBody.renderer.material = bodyMaterial;
 		}
 
 		//change hat
 		bool haveComb = true;
 		if (dressChickenHat != null)
 		{
-			Texture2D res1 = Resources.Load("Chicken Dress/" + key + "/hat (" + pfKey + ")") as Texture2D;
-			if (res1 == null)
+			Texture2D hatTexture = Resources.Load("Chicken Dress/" + key + "/hat (" + pfKey + ")") as Texture2D;
+			if (hatTexture == null)
 			{
-				res1 = Resources.Load("Chicken Dress/" + key + "/hat (" + pfKey + ")" + " (no comb)") as Texture2D;
+				hatTexture = Resources.Load("Chicken Dress/" + key + "/hat (" + pfKey + ")" + " (no comb)") as Texture2D;
 				haveComb = false;
 			}
-			if (res1 != null)
+			if (hatTexture != null)
 			{
-				dressChickenHat.renderer.material.mainTexture = (Texture) res1;
+				dressChickenHat.renderer.material.mainTexture = hatTexture;
 			}
 		}
 
@@ -686,7 +686,7 @@ public partial class PlatformerController : MonoBehaviour
 		{
 			GameObject chickenComb = transform.Find("chicken_comb").gameObject;
 			chickenComb.active = haveComb;
-			chickenComb.renderer.material = res0;
+			chickenComb.renderer.material = bodyMaterial;
 		}
 	}
 
@@ -954,21 +954,21 @@ public partial class PlatformerController : MonoBehaviour
 	void UpdateCameraAttributes(Vector3 speed) {
 		if (cameraTargetAttributes != null) {
 			bool fullscreenChase = false;
-			float distaceModifier = 1.0f;
+			float distanceModifier = 1.0f;
 			if (status != CharacterStatus.Win) {
 				float valSpeed = Mathf.Abs(speed.x);
 				if (status == CharacterStatus.AutoRunNoFallBoost)
-					distaceModifier = !fullscreenChase ? 1.3f : 1.8f;
+					distanceModifier = !fullscreenChase ? 1.3f : 1.8f;
 				else {
 					float t1 = !fullscreenChase ? 1.2f : 1.5f;
 					float t2 = !fullscreenChase ? 2.0f : 2.5f;
 					if (valSpeed <= 8)
-						distaceModifier = Mathf.Lerp(1, t1, valSpeed / 5);
+						distanceModifier = Mathf.Lerp(1, t1, valSpeed / 5);
 					else
-						distaceModifier = Mathf.Lerp(t1, t2, (valSpeed - 5) / 10);
+						distanceModifier = Mathf.Lerp(t1, t2, (valSpeed - 5) / 10);
 				}
 			}
-			cameraTargetAttributes.distanceModifier = distaceModifier;
+			cameraTargetAttributes.distanceModifier = distanceModifier;
 			cameraTargetAttributes.heightOffset = status != CharacterStatus.FallCliff
 				? 2
 				: Mathf.Lerp(0, 12, fallCliffAnimTick / 1.5f);

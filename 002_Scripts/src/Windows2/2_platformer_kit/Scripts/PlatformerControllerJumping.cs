@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // Defaults from the Unity 2D Platformer tutorial's PlatformerControllerJumping
-// (height 1.0 and extraHeight 4.1 are also PlatformerController's playName2/playName3).
+// (height 1.0 and extraHeight 4.1 are also PlatformerController's jumpHeightText/jumpExtraHeightText).
 [System.Serializable]
 public class PlatformerControllerJumping
 {

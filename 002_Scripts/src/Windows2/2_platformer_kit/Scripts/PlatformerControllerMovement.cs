@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // Defaults from the Unity 2D Platformer tutorial's PlatformerControllerMovement,
-// maxFallSpeed from PlatformerController's own playName1 ("10.0").
+// maxFallSpeed from PlatformerController's own maxFallSpeedText ("10.0").
 [System.Serializable]
 public class PlatformerControllerMovement
 {

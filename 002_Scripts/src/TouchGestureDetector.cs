@@ -10,7 +10,7 @@ public class TouchGestureDetector : MonoBehaviour
 
     public virtual void Awake()
     {
-        touchGesturePath = new UnityScript.Lang.Array() as UnityScript.Lang.Array;
+        touchGesturePath = new UnityScript.Lang.Array();
         return;
     }
 
@@ -48,8 +48,7 @@ public class TouchGestureDetector : MonoBehaviour
     {
         if (touchMoveBeginDir.magnitude == 0)
         {
-            Vector2 temp1 = default(Vector2);
-            return temp1;
+            return default(Vector2);
         }
         float avg = 0;
         var general = true;

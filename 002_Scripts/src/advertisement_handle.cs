@@ -93,10 +93,9 @@ public class advertisement_handle : MonoBehaviour
 
     public virtual void OnTimer(TimerId id)
     {
-        var self_ = this;
         if (id == TimerId.KAdvertisementDelay && nextScene >= 0)
         {
-            StartCoroutine(self_.LoadScene(nextScene));
+            StartCoroutine(LoadScene(nextScene));
             BMW.SetHiddenView4(true);
             BMW.saveData();
         }

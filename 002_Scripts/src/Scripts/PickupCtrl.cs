@@ -10,38 +10,38 @@ public class PickupCtrl : MonoBehaviour {
 	public	int				ItemType;
 	public	int				BoxType;
 	
-	private float floatValue =0.5f;
-	private Vector3 postion =new Vector3(0,0,0);
+	private float snapDistance =0.5f;
+	private Vector3 newPos =new Vector3(0,0,0);
 
 	// Update is called once per frame
 	public virtual void Update () {
 	
 		//吸铁石的逻辑
 		if (gameLogic != null && PlatformerController.haveUseMagentFlag) {
-			float myMoveNum =Time.deltaTime * 20;
+			float step =Time.deltaTime * 20;
 			Vector3 toPos =gameLogic.character.transform.position + new Vector3(1,2,0);
-			int floatPos =UnityBuiltins.parseInt(Vector3.Distance(toPos,transform.position));
-			if(floatPos <=8 ){
-			  if( floatPos >=0.5f){
-					float xPos =toPos.x -transform.position.x;
-					float yPos =toPos.y -transform.position.y;
-					float zPos =toPos.z -transform.position.z;
-					if(Mathf.Abs(xPos) <floatValue){
-						postion.x =toPos.x;
+			int distance =UnityBuiltins.parseInt(Vector3.Distance(toPos,transform.position));
+			if(distance <=8 ){
+			  if( distance >=0.5f){
+					float dx =toPos.x -transform.position.x;
+					float dy =toPos.y -transform.position.y;
+					float dz =toPos.z -transform.position.z;
+					if(Mathf.Abs(dx) <snapDistance){
+						newPos.x =toPos.x;
 					}else{
-						postion.x= transform.position.x + myMoveNum*((xPos >0) ? 1 :-1);
+						newPos.x= transform.position.x + step*((dx >0) ? 1 :-1);
 					}
-					if(Mathf.Abs(yPos) <floatValue){
-						postion.y =toPos.y;
+					if(Mathf.Abs(dy) <snapDistance){
+						newPos.y =toPos.y;
 					}else{
-						postion.y =transform.position.y + myMoveNum*((yPos >0) ? 1 :-1);
+						newPos.y =transform.position.y + step*((dy >0) ? 1 :-1);
 					}
-					if(Mathf.Abs(zPos) <floatValue){
-						postion.z =toPos.z;
+					if(Mathf.Abs(dz) <snapDistance){
+						newPos.z =toPos.z;
 					}else{
-						postion.z =transform.position.z + myMoveNum*((zPos >0) ? 1 :-1);
+						newPos.z =transform.position.z + step*((dz >0) ? 1 :-1);
 					}
-					transform.position =postion;
+					transform.position =newPos;
 				}
 		   	}
 		}

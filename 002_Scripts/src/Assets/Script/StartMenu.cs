@@ -13,7 +13,7 @@ public class StartMenu : MonoBehaviour {
 	AnimPlane shadow;
 	AnimPlane[] commands;
 	
-	float ls;
+	float menuScale;
 	
 	Timer timer;
 	
@@ -39,30 +39,30 @@ public class StartMenu : MonoBehaviour {
 		commands[4] = (AnimPlane)GameObject.Find("/Animation Planes/Menu/Shop").GetComponent(typeof(AnimPlane));
 		commands[5] = (AnimPlane)GameObject.Find("/Animation Planes/Online").GetComponent(typeof(AnimPlane));
 		commands[6] = (AnimPlane)GameObject.Find("/Animation Planes/FreeCoins").GetComponent(typeof(AnimPlane));
-		GameObject kk=GameObject.Find("/Animation Planes/Online");
-		kk.renderer.active=false;
+		GameObject online=GameObject.Find("/Animation Planes/Online");
+		online.renderer.active=false;
 		if (ipad || GameConstants.IsLiteVersion()) {
 			legend = (AnimPlane )GameObject.Find("/Animation Planes/Title Legend").GetComponent(typeof(AnimPlane));
 		}
-		ls = Utils.GetScreenResProfile() != GameConstants.KScreenRes320480 ? 1.0f : 0.5f;
+		menuScale = Utils.GetScreenResProfile() != GameConstants.KScreenRes320480 ? 1.0f : 0.5f;
 
 		GameObject menu = GameObject.Find("/Animation Planes/Menu");
 		commands[0].SetId(GameConstants.KMenuContinue);
-		commands[0].SetHitRect(Utils.Map3DPlaneTo2D(commands[0].gameObject, menu, 208 * ls, 60 * ls));
+		commands[0].SetHitRect(Utils.Map3DPlaneTo2D(commands[0].gameObject, menu, 208 * menuScale, 60 * menuScale));
 		commands[1].SetId(GameConstants.KMenuPlay);
-		commands[1].SetHitRect(Utils.Map3DPlaneTo2D(commands[1].gameObject, menu, 187 * ls, 69 * ls));
+		commands[1].SetHitRect(Utils.Map3DPlaneTo2D(commands[1].gameObject, menu, 187 * menuScale, 69 * menuScale));
 		commands[2].SetId(GameConstants.KMenuOption);
-		commands[2].SetHitRect(Utils.Map3DPlaneTo2D(commands[2].gameObject, menu, 188 * ls, 59 * ls));
+		commands[2].SetHitRect(Utils.Map3DPlaneTo2D(commands[2].gameObject, menu, 188 * menuScale, 59 * menuScale));
 		commands[3].SetId(GameConstants.KMenuAbout);
-		commands[3].SetHitRect(Utils.Map3DPlaneTo2D(commands[3].gameObject, 96 * ls, 96 * ls));
+		commands[3].SetHitRect(Utils.Map3DPlaneTo2D(commands[3].gameObject, 96 * menuScale, 96 * menuScale));
 		commands[4].SetId(GameConstants.KMenuShop);
-		commands[4].SetHitRect(Utils.Map3DPlaneTo2D(commands[4].gameObject, menu, 125 * ls, 43 * ls));
+		commands[4].SetHitRect(Utils.Map3DPlaneTo2D(commands[4].gameObject, menu, 125 * menuScale, 43 * menuScale));
 		
 		commands[5].SetId(GameConstants.KMenuOnline);
-		commands[5].SetHitRect(Utils.Map3DPlaneTo2D(commands[5].gameObject, 96 * ls, 96 * ls));
+		commands[5].SetHitRect(Utils.Map3DPlaneTo2D(commands[5].gameObject, 96 * menuScale, 96 * menuScale));
 		
 		commands[6].SetId(GameConstants.KMenuFreeCoins);
-		commands[6].SetHitRect(Utils.Map3DPlaneTo2D(commands[6].gameObject, 72 * ls, 72 * ls));
+		commands[6].SetHitRect(Utils.Map3DPlaneTo2D(commands[6].gameObject, 72 * menuScale, 72 * menuScale));
 		
 		
 		AndroidPlugin.ShowHideAdBanner(false);
@@ -102,26 +102,26 @@ public class StartMenu : MonoBehaviour {
 	}
 	
 	public virtual void Update () {
-		Vector2 tp = Input.mousePosition;
-		tp.y = Screen.height - tp.y;
+		Vector2 mousePos = Input.mousePosition;
+		mousePos.y = Screen.height - mousePos.y;
 			
 		int i;
-		Rect[] mi = new Rect[commands.Length];
-		for(i = 0; i < mi.Length; i++) mi[i] = commands[i].GetHitRect();
+		Rect[] hitRect = new Rect[commands.Length];
+		for(i = 0; i < hitRect.Length; i++) hitRect[i] = commands[i].GetHitRect();
 
 		if (Input.GetMouseButtonDown(0)) {
 			lastPressedControl = -1;
-			int h = Utils.HitTest(tp, mi);
-			if (h >= 0) {
-				lastPressedControl = h;
+			int hit = Utils.HitTest(mousePos, hitRect);
+			if (hit >= 0) {
+				lastPressedControl = hit;
 				commands[lastPressedControl].Click();
 				Utils.PlaySfx("click", 1f);
 			}
 		}
 		else if (Input.GetMouseButtonUp(0)) {
 			if (lastPressedControl >= 0) {
-				int h = Utils.HitTest(tp, mi);
-				if (h == lastPressedControl) ExecuteMenu(lastPressedControl);
+				int hit = Utils.HitTest(mousePos, hitRect);
+				if (hit == lastPressedControl) ExecuteMenu(lastPressedControl);
 			}
 			lastPressedControl = -1;
 		}

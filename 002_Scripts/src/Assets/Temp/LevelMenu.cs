@@ -31,14 +31,14 @@ public class LevelMenu : MonoBehaviour
 		{
 			scaleFactor = ((scaleFactor != GameConstants.KScreenRes320480) ? 1f : 0.5f);
 		}
-		GameObject gameObject = GameObject.Find("/Animation Planes/Back");
-		GameObject gameObject2 = GameObject.Find("/Animation Planes/Difficulty");
-		Vector3 localPosition = gameObject.transform.localPosition;
+		GameObject back = GameObject.Find("/Animation Planes/Back");
+		GameObject difficulty = GameObject.Find("/Animation Planes/Difficulty");
+		Vector3 localPosition = back.transform.localPosition;
 		localPosition.x = GameConstants.KUIBackPosX[Utils.GetScreenResProfile()];
-		gameObject.transform.localPosition = localPosition;
-		localPosition = gameObject2.transform.localPosition;
+		back.transform.localPosition = localPosition;
+		localPosition = difficulty.transform.localPosition;
 		localPosition.x = GameConstants.KUIStageDifficultyPosX[Utils.GetScreenResProfile()];
-		gameObject2.transform.localPosition = localPosition;
+		difficulty.transform.localPosition = localPosition;
 		commands = new AnimPlane[1];
 		commands[0] = (AnimPlane)GameObject.Find("/Animation Planes/Back/Label").GetComponent(typeof(AnimPlane));
 		commands[0].SetId(GameConstants.KMenuBack);
@@ -76,19 +76,19 @@ public class LevelMenu : MonoBehaviour
 	{
 		Vector2 mousePosition = Input.mousePosition;
 		mousePosition.y = Screen.height - mousePosition.y;
-		int i = default(int);
-		Rect[] array = new Rect[commands.Length];
-		for (int num = 0; num < array.Length; num++)
+		int hit = default(int);
+		Rect[] hitRect = new Rect[commands.Length];
+		for (int i = 0; i < hitRect.Length; i++)
 		{
-			array[num] = commands[num].GetHitRect();
+			hitRect[i] = commands[i].GetHitRect();
 		}
 		if (Input.GetMouseButtonDown(0))
 		{
 			lastPressedControl = -1;
-			i = Utils.HitTest(mousePosition, array);
-			if (i >= 0)
+			hit = Utils.HitTest(mousePosition, hitRect);
+			if (hit >= 0)
 			{
-				lastPressedControl = i;
+				lastPressedControl = hit;
 				commands[lastPressedControl].Click();
 				Utils.PlaySfx("click", 1f);
 			}
@@ -97,8 +97,8 @@ public class LevelMenu : MonoBehaviour
 		{
 			if (lastPressedControl >= 0)
 			{
-				i = Utils.HitTest(mousePosition, array);
-				if (i == lastPressedControl)
+				hit = Utils.HitTest(mousePosition, hitRect);
+				if (hit == lastPressedControl)
 				{
 					ExecuteMenu(lastPressedControl);
 				}

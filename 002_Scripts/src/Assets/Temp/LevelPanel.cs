@@ -181,14 +181,13 @@ public class LevelPanel
 			Relayout();
 			layoutUpdated = false;
 		}
-		Rect rect = new Rect(center.x - (float)Screen.width * 0.5f, center.y - (float)Screen.height * 0.5f, Screen.width, Screen.height);
+		Rect rect = new Rect(center.x - Screen.width * 0.5f, center.y - Screen.height * 0.5f, Screen.width, Screen.height);
 		if (!Utils.IsRectIntersect(rect, new Rect(0f, 0f, Screen.width, Screen.height)))
 		{
 			return;
 		}
-		string text = default(string);
-		TextureLayer[] array = layers;
-		foreach (TextureLayer textureLayer in array)
+		string thumbPath = default(string);
+		foreach (TextureLayer textureLayer in layers)
 		{
 			if (textureLayer.IsVisible())
 			{
@@ -196,16 +195,16 @@ public class LevelPanel
 				{
 					if (container.texLevelThumb[levelIdx] == null)
 					{
-						text = "Background/Level1/Level Menu/thumb";
+						thumbPath = "Background/Level1/Level Menu/thumb";
 						if (GameConstants.KBigLevel == 1)
 						{
-							text = "Background/Level2/Level Menu/thumb";
+							thumbPath = "Background/Level2/Level Menu/thumb";
 						}
 						else if (GameConstants.KBigLevel == 2)
 						{
-							text = "Background/Level3/Level Menu/thumb";
+							thumbPath = "Background/Level3/Level Menu/thumb";
 						}
-						container.texLevelThumb[levelIdx] = Resources.Load(text + (levelIdx + 1)) as Texture2D;
+						container.texLevelThumb[levelIdx] = Resources.Load(thumbPath + (levelIdx + 1)) as Texture2D;
 					}
 					thumb.SetImage(container.texLevelThumb[levelIdx]);
 				}
@@ -217,46 +216,46 @@ public class LevelPanel
 	private void Relayout()
 	{
 		int i = 0;
-		Vector2 vector = default(Vector2);
-		float num = default(float);
+		Vector2 drawCenter = default(Vector2);
+		float drawScale = default(float);
 		if (bg.IsAnimating())
 		{
 			Rect animRect = bg.GetAnimRect();
-			vector = new Vector2(animRect.x + animRect.width * 0.5f, animRect.y + animRect.height * 0.5f);
-			num = animRect.width / bg.GetHitRect().width;
+			drawCenter = new Vector2(animRect.x + animRect.width * 0.5f, animRect.y + animRect.height * 0.5f);
+			drawScale = animRect.width / bg.GetHitRect().width;
 		}
 		else
 		{
-			vector = center;
-			num = scale;
+			drawCenter = center;
+			drawScale = scale;
 			bg.SetPos(center);
 			bg.SetScale(scale);
 		}
-		thumb.SetPos(vector + new Vector2(0f, -4f) * scaleFactor * num);
-		thumb.SetScale(num);
-		label.SetPos(vector + new Vector2(-38 + ((levelIdx >= 9) ? (-23) : 0), -130f) * scaleFactor * num);
-		label.SetScale(num);
+		thumb.SetPos(drawCenter + new Vector2(0f, -4f) * scaleFactor * drawScale);
+		thumb.SetScale(drawScale);
+		label.SetPos(drawCenter + new Vector2(-38 + ((levelIdx >= 9) ? (-23) : 0), -130f) * scaleFactor * drawScale);
+		label.SetScale(drawScale);
 		for (i = 0; i < number.Length; i++)
 		{
-			number[i].SetPos(vector + new Vector2((float)(81 + ((levelIdx >= 9) ? (-23) : 0) + i * 56), -134f) * scaleFactor * num);
-			number[i].SetScale(num);
+			number[i].SetPos(drawCenter + new Vector2(81 + ((levelIdx >= 9) ? (-23) : 0) + i * 56, -134f) * scaleFactor * drawScale);
+			number[i].SetScale(drawScale);
 		}
 		for (i = 0; i < star.Length; i++)
 		{
-			star[i].SetPos(vector + new Vector2((float)((i - 1) * 60 - 90), 113f) * scaleFactor * num);
-			star[i].SetScale(num);
+			star[i].SetPos(drawCenter + new Vector2((i - 1) * 60 - 90, 113f) * scaleFactor * drawScale);
+			star[i].SetScale(drawScale);
 		}
 		for (i = 0; i < score.Length; i++)
 		{
 			if (!star[0].IsVisible())
 			{
-				score[i].SetPos(vector + new Vector2((float)((i - 2) * 48), 113f) * scaleFactor * num);
-				score[i].SetScale(num * 0.72f);
+				score[i].SetPos(drawCenter + new Vector2((i - 2) * 48, 113f) * scaleFactor * drawScale);
+				score[i].SetScale(drawScale * 0.72f);
 			}
 			else
 			{
-				score[i].SetPos(vector + new Vector2((float)((i - 2) * 32 + 98), 113f) * scaleFactor * num);
-				score[i].SetScale(num * 0.5f);
+				score[i].SetPos(drawCenter + new Vector2((i - 2) * 32 + 98, 113f) * scaleFactor * drawScale);
+				score[i].SetScale(drawScale * 0.5f);
 			}
 		}
 	}
@@ -266,8 +265,8 @@ public class LevelPanel
 		s = Mathf.Clamp(s, 0, 99999);
 		for (int i = 0; i < score.Length; i++)
 		{
-			int num = s % 10;
-			score[score.Length - 1 - i].SetImage(container.texDigit[num]);
+			int digit = s % 10;
+			score[score.Length - 1 - i].SetImage(container.texDigit[digit]);
 			s /= 10;
 		}
 	}

@@ -99,31 +99,31 @@ public class ScrollMenuLayout : MonoBehaviour{
 			// make sure touch is really pressed at the beginning
 			if (pressed) {
 				// scroll position following the touch movement
-				float lastTouchPos = touchBeginScrollPos + (horizontal ? (pos.x-touchBeginPos.x) : (pos.y-touchBeginPos.y));
+				float touchScrollPos = touchBeginScrollPos + (horizontal ? (pos.x-touchBeginPos.x) : (pos.y-touchBeginPos.y));
 				// drag begin if there is any movement on the touch.
 				if (!dragBegin) {
-					if (Mathf.Abs(lastTouchPos - scrollPos) >= 2.53f) {
+					if (Mathf.Abs(touchScrollPos - scrollPos) >= 2.53f) {
 						dragBegin = true;
 						// upper boundary
-						if (lastTouchPos > 0)
-							scrollPos = lastTouchPos*0.5f;
+						if (touchScrollPos > 0)
+							scrollPos = touchScrollPos*0.5f;
 						// lower boundary
-						else if (lastTouchPos < -itemInterval*(items.Length-1))
-							scrollPos = -itemInterval*(items.Length-1)*0.5f + lastTouchPos*0.5f;
+						else if (touchScrollPos < -itemInterval*(items.Length-1))
+							scrollPos = -itemInterval*(items.Length-1)*0.5f + touchScrollPos*0.5f;
 						else
-							scrollPos = lastTouchPos;
+							scrollPos = touchScrollPos;
 						UpdateLayout();
 					}
 				}else {
-					if (lastTouchPos != scrollPos) {
+					if (touchScrollPos != scrollPos) {
 						// upper boundary
-						if (lastTouchPos > 0)
-							scrollPos = lastTouchPos*0.5f;
+						if (touchScrollPos > 0)
+							scrollPos = touchScrollPos*0.5f;
 						// lower boundary
-						else if (lastTouchPos < -itemInterval*(items.Length-1))
-							scrollPos = -itemInterval*(items.Length-1)*0.5f + lastTouchPos*0.5f;
+						else if (touchScrollPos < -itemInterval*(items.Length-1))
+							scrollPos = -itemInterval*(items.Length-1)*0.5f + touchScrollPos*0.5f;
 						else
-							scrollPos = lastTouchPos;
+							scrollPos = touchScrollPos;
 						UpdateLayout();
 					}
 				}

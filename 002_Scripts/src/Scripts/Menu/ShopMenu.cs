@@ -27,8 +27,8 @@ public class ShopMenu : MonoBehaviour{
 	private bool				btnEnable = true;
 	private int					elementNum;
 	
-	private GameObject			tmp;
-	private int					tmpIndex;
+	private GameObject			shownElement;
+	private int					shownElementIndex;
 
 	private int					backScene;
 	
@@ -189,13 +189,13 @@ public class ShopMenu : MonoBehaviour{
 	}
 	
 	public void SetShow( int index ) {
-		Destroy(tmp);
-		tmpIndex = index;
+		Destroy(shownElement);
+		shownElementIndex = index;
 		
-		tmp = Instantiate(shopElement[index]) as GameObject;
-		tmp.transform.position = this.transform.position;
-		tmp.transform.Rotate(new Vector3(90, -180, 0));
-		tmp.transform.parent = this.transform;
+		shownElement = Instantiate(shopElement[index]) as GameObject;
+		shownElement.transform.position = this.transform.position;
+		shownElement.transform.Rotate(new Vector3(90, -180, 0));
+		shownElement.transform.parent = this.transform;
 		
 		for( int i = 0; i < 3; ++i ){
 			// 0,2,4

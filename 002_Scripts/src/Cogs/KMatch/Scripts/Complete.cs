@@ -121,18 +121,18 @@ public class PopupComplete : MonoBehaviour
         controls[2].SetHitRect(Utils.Map3DPlaneTo2D(controls[2].gameObject, 160*mul, 160*mul));
         controls[2].SetImage(texControls[2]);
 
-        ((Transform)transform.Find("UI/Level Num 1")).GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
-        ((Transform)transform.Find("UI/Level Num 2")).GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
+        transform.Find("UI/Level Num 1").GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
+        transform.Find("UI/Level Num 2").GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
 
-        ((Transform)transform.Find("UI/Score Num 1")).GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
-        ((Transform)transform.Find("UI/Score Num 2")).GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
-        ((Transform)transform.Find("UI/Score Num 3")).GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
-        ((Transform)transform.Find("UI/Score Num 4")).GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
-        ((Transform)transform.Find("UI/Score Num 5")).GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
+        transform.Find("UI/Score Num 1").GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
+        transform.Find("UI/Score Num 2").GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
+        transform.Find("UI/Score Num 3").GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
+        transform.Find("UI/Score Num 4").GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
+        transform.Find("UI/Score Num 5").GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
 
-        ((Transform)transform.Find("UI/Star 1")).GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
-        ((Transform)transform.Find("UI/Star 2")).GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
-        ((Transform)transform.Find("UI/Star 3")).GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
+        transform.Find("UI/Star 1").GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
+        transform.Find("UI/Star 2").GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
+        transform.Find("UI/Star 3").GetComponent<Renderer>().material = new Material(mtlCommonUnlit);
 
         bonusPos = new Vector2(-5.7f, -1.29f);
 		ShowAD(true);
@@ -140,7 +140,7 @@ public class PopupComplete : MonoBehaviour
 
     public virtual void Update() {
 
-        Vector2 mousePos = (Vector2)Input.mousePosition;
+        Vector2 mousePos = Input.mousePosition;
         mousePos.y = Screen.height - mousePos.y;
 
         int i, index;
@@ -277,11 +277,11 @@ public class PopupComplete : MonoBehaviour
 
     private void SetLevelNumber(int level) {
         if (level >= 10) {
-            ((Transform)transform.Find("UI/Level Num 1")).GetComponent<Renderer>().material.mainTexture = texDigit[(level/10)%10];
-            ((Transform)transform.Find("UI/Level Num 2")).GetComponent<Renderer>().material.mainTexture = texDigit[level%10];
+            transform.Find("UI/Level Num 1").GetComponent<Renderer>().material.mainTexture = texDigit[(level/10)%10];
+            transform.Find("UI/Level Num 2").GetComponent<Renderer>().material.mainTexture = texDigit[level%10];
             levelNum2.SetVisible(true);
         } else {
-            ((Transform)transform.Find("UI/Level Num 1")).GetComponent<Renderer>().material.mainTexture = texDigit[level%10];
+            transform.Find("UI/Level Num 1").GetComponent<Renderer>().material.mainTexture = texDigit[level%10];
             levelNum2.SetVisible(false);
         }
     }
@@ -292,16 +292,16 @@ public class PopupComplete : MonoBehaviour
 			number = Mathf.Clamp(number, 0, 99999);
 			for (int i = 0; i < 5; ++i) {
 				int digit = number % 10;
-				((Transform)transform.Find("UI/Score Num " + (5-i))).GetComponent<Renderer>().material.mainTexture = texDigit[digit];
+				(transform.Find("UI/Score Num " + (5-i))).GetComponent<Renderer>().material.mainTexture = texDigit[digit];
 				number /= 10;
 			}
 		}
 	}
 
     private void SetAchievement(int achieve) {
-        ((Transform)transform.Find("UI/Star 1")).GetComponent<Renderer>().material.mainTexture = texStar[achieve < 1 ? 0 : 1];
-        ((Transform)transform.Find("UI/Star 2")).GetComponent<Renderer>().material.mainTexture = texStar[achieve < 2 ? 0 : 1];
-        ((Transform)transform.Find("UI/Star 3")).GetComponent<Renderer>().material.mainTexture = texStar[achieve < 3 ? 0 : 1];
+        transform.Find("UI/Star 1").GetComponent<Renderer>().material.mainTexture = texStar[achieve < 1 ? 0 : 1];
+        transform.Find("UI/Star 2").GetComponent<Renderer>().material.mainTexture = texStar[achieve < 2 ? 0 : 1];
+        transform.Find("UI/Star 3").GetComponent<Renderer>().material.mainTexture = texStar[achieve < 3 ? 0 : 1];
     }
 
 	private void StartNumberAnim(int start, int end, float duration) {

@@ -69,7 +69,7 @@ public class PopupPause : MonoBehaviour
 
     public virtual void Update() {
 
-        Vector2 mousePos = (Vector2)Input.mousePosition;
+        Vector2 mousePos = Input.mousePosition;
         mousePos.y = Screen.height - mousePos.y;
         
         int i, index;

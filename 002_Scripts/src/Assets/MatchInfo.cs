@@ -29,7 +29,7 @@ public class MatchInfo : MonoBehaviour {
 	private TextureLayer[] itemPopups;
 	private float itemProgress = -1;
 	private bool itemProgressAlert = false;
-	private float @is;
+	private float scaleFactor;
 	private TextureLayer star;
 	private int starNum = 0;
 	
@@ -37,24 +37,24 @@ public class MatchInfo : MonoBehaviour {
 	{
 		timer = GetComponent(typeof(Timer)) as Timer;
 		
-		@is = Utils.GetScreenResProfile();
-		if(@is>=GameConstants.KScreenRes640960) @is = 1.3f;
-		else if (@is==GameConstants.KScreenRes320480) @is = 0.64f; //480/768
-		else @is = 1;
+		scaleFactor = Utils.GetScreenResProfile();
+		if(scaleFactor>=GameConstants.KScreenRes640960) scaleFactor = 1.3f;
+		else if (scaleFactor==GameConstants.KScreenRes320480) scaleFactor = 0.64f; //480/768
+		else scaleFactor = 1;
 		
-		lifeLeft = new TextureLayer(-1, new Rect(6*@is+lifeIcon[0].width*@is, 6*@is+lifeIcon[0].height*@is*0.5f-30*@is, 60*@is, 60*@is), digit[0]);
-		readyCountDown = new TextureLayer(-1, new Rect(Screen.width*0.5f-(digit[0].width*0.5f*@is), Screen.height*0.5f-(digit[0].height*0.5f*@is), digit[0].width*@is, digit[0].height*@is), digit[0]);
+		lifeLeft = new TextureLayer(-1, new Rect(6*scaleFactor+lifeIcon[0].width*scaleFactor, 6*scaleFactor+lifeIcon[0].height*scaleFactor*0.5f-30*scaleFactor, 60*scaleFactor, 60*scaleFactor), digit[0]);
+		readyCountDown = new TextureLayer(-1, new Rect(Screen.width*0.5f-(digit[0].width*0.5f*scaleFactor), Screen.height*0.5f-(digit[0].height*0.5f*scaleFactor), digit[0].width*scaleFactor, digit[0].height*scaleFactor), digit[0]);
 		readyCountDown.SetVisible(false);
-		warningPopup = new TextureLayer(-1, new Rect(Screen.width*0.5f-(warning.width*0.5f*@is), Screen.height*0.32f-(warning.height*0.5f*@is)+12, warning.width*@is*0.8f, warning.height*@is*0.8f), warning);
+		warningPopup = new TextureLayer(-1, new Rect(Screen.width*0.5f-(warning.width*0.5f*scaleFactor), Screen.height*0.32f-(warning.height*0.5f*scaleFactor)+12, warning.width*scaleFactor*0.8f, warning.height*scaleFactor*0.8f), warning);
 		warningPopup.SetVisible(false);
 		
 		itemPopups = new TextureLayer[texItem.Length];
 		for(var i=0; i<itemPopups.Length; i++) {
-			itemPopups[i] = new TextureLayer(-1, new Rect(Screen.width*0.5f-(texItem[i].width*0.5f*@is), Screen.height*0.32f-(texItem[i].height*0.5f*@is), texItem[i].width*@is, texItem[i].height*@is), texItem[i]);
+			itemPopups[i] = new TextureLayer(-1, new Rect(Screen.width*0.5f-(texItem[i].width*0.5f*scaleFactor), Screen.height*0.32f-(texItem[i].height*0.5f*scaleFactor), texItem[i].width*scaleFactor, texItem[i].height*scaleFactor), texItem[i]);
 			itemPopups[i].SetVisible(false);
 		}
 		
-		star = new TextureLayer(-1, new Rect(Screen.width-30*@is-starTexture.width*@is*0.5f, 100*@is-starTexture.height*@is*0.5f, starTexture.width*@is/1.5f, starTexture.height*@is/1.5f), starTexture);
+		star = new TextureLayer(-1, new Rect(Screen.width-30*scaleFactor-starTexture.width*scaleFactor*0.5f, 100*scaleFactor-starTexture.height*scaleFactor*0.5f, starTexture.width*scaleFactor/1.5f, starTexture.height*scaleFactor/1.5f), starTexture);
 		star.SetVisible(true);
 	}
 
@@ -75,30 +75,30 @@ public class MatchInfo : MonoBehaviour {
 		var centerX = Screen.width*0.5f;
 		
 		if(targetScore>0) {
-			GUI.DrawTexture(new Rect(centerX-progressBar.width*@is/2, 10*@is, progressBar.width*@is, progressBar.height*@is), progressBar);
-			int progBarStart = (int)(centerX-progressBar.width*@is/2+11.2f*@is);
-			int progBarEnd = (int)(progBarStart+progressBar.width*@is-22.4f*@is);
+			GUI.DrawTexture(new Rect(centerX-progressBar.width*scaleFactor/2, 10*scaleFactor, progressBar.width*scaleFactor, progressBar.height*scaleFactor), progressBar);
+			int progBarStart = (int)(centerX-progressBar.width*scaleFactor/2+11.2f*scaleFactor);
+			int progBarEnd = (int)(progBarStart+progressBar.width*scaleFactor-22.4f*scaleFactor);
 			if(gameLogic.GetStatus()!=Status.Complete && gameLogic.GetStatus()!=Status.MainMenu && targetScore>0 && bestScore>=0 && curScore<=bestScore) {
 				int posDeath = (int)Mathf.Round(progBarStart+(progBarEnd-progBarStart)*bestScore/targetScore);
-				GUI.DrawTexture(new Rect(posDeath-progressDeath.width*@is/2, 2.4f*@is, progressDeath.width*@is, progressDeath.height*@is), progressDeath);
+				GUI.DrawTexture(new Rect(posDeath-progressDeath.width*scaleFactor/2, 2.4f*scaleFactor, progressDeath.width*scaleFactor, progressDeath.height*scaleFactor), progressDeath);
 			}
 			if(gameLogic.GetStatus()!=Status.Renew && gameLogic.GetStatus()!=Status.MainMenu && targetScore>0) {
 				int posProgress = (int)Mathf.Round(progBarStart+(progBarEnd-progBarStart)*curScore/targetScore);
-				GUI.DrawTexture(new Rect(posProgress-progressIcon.width*@is/2, 2.4f*@is, progressIcon.width*@is, progressIcon.height*@is), progressIcon);
+				GUI.DrawTexture(new Rect(posProgress-progressIcon.width*scaleFactor/2, 2.4f*scaleFactor, progressIcon.width*scaleFactor, progressIcon.height*scaleFactor), progressIcon);
 			}
 		} else if(targetScore<0) {
-			DrawNumber(curScore.ToString(), new Vector2(centerX, 45*@is), 0.6f, 1);
+			DrawNumber(curScore.ToString(), new Vector2(centerX, 45*scaleFactor), 0.6f, 1);
 		}
 		
 		if(gameLogic.GetStatus()!=Status.Renew && gameLogic.GetStatus()!=Status.MainMenu) { 
-			var lifePos = new Rect (4.5f * @is, 4.5f * @is, lifeIcon[0].width*@is, lifeIcon[0].height*@is);
+			var lifePos = new Rect (4.5f * scaleFactor, 4.5f * scaleFactor, lifeIcon[0].width*scaleFactor, lifeIcon[0].height*scaleFactor);
 			GUI.DrawTexture (lifePos, lifeIcon[(int)difficulty]);
 			if(lifeLeft.IsVisible()) lifeLeft.Draw();
 		}
 		
-		if(gameLogic.IsGiftEnabled() && gameLogic.GetStatus()!=Status.Renew && gameLogic.GetStatus()!=Status.MainMenu) DrawNumber(gift.ToString(), new Vector2(7.5f*@is,112.5f*@is), 0.4f, 0);
+		if(gameLogic.IsGiftEnabled() && gameLogic.GetStatus()!=Status.Renew && gameLogic.GetStatus()!=Status.MainMenu) DrawNumber(gift.ToString(), new Vector2(7.5f*scaleFactor,112.5f*scaleFactor), 0.4f, 0);
 		
-		if(timeLeft>=0 && gameLogic.GetStatus()!=Status.Renew && gameLogic.GetStatus()!=Status.MainMenu) DrawTime(timeLeft, new Vector2(18*@is, 97.5f*@is));
+		if(timeLeft>=0 && gameLogic.GetStatus()!=Status.Renew && gameLogic.GetStatus()!=Status.MainMenu) DrawTime(timeLeft, new Vector2(18*scaleFactor, 97.5f*scaleFactor));
 		
 		if(itemProgress>=0) DrawItemProgress(new Vector2(Screen.width*0.5f, Screen.height*0.2f));
 		
@@ -108,7 +108,7 @@ public class MatchInfo : MonoBehaviour {
 		
 		if(gameLogic.GetStatus()!=Status.Renew && gameLogic.GetStatus()!=Status.MainMenu) {
 			if(star.IsVisible()) star.Draw();
-			if(starNum>=0) DrawStar(starNum, new Vector2(Screen.width-110*@is-starTexture.width*@is*0.5f, 95*@is));
+			if(starNum>=0) DrawStar(starNum, new Vector2(Screen.width-110*scaleFactor-starTexture.width*scaleFactor*0.5f, 95*scaleFactor));
 		}
 	}
 	
@@ -262,10 +262,10 @@ public class MatchInfo : MonoBehaviour {
 	
 	private void DrawNumber(string number, Vector2 pos, float scale, int anchor) //anchor: 0l,1c,2r
 	{
-		var numWidthSingle = digit[0].width*@is*scale;
-		var numHeightSingle = digit[0].height*@is*scale;
+		var numWidthSingle = digit[0].width*scaleFactor*scale;
+		var numHeightSingle = digit[0].height*scaleFactor*scale;
 		
-		var padding = -2*@is; //overlap
+		var padding = -2*scaleFactor; //overlap
 		var numWidthAll = number.Length*numWidthSingle + (number.Length-1)*padding;
 		
 		var posX = anchor==1?pos.x-numWidthAll*0.5f:anchor==2?pos.x-numWidthAll:pos.x;
@@ -282,18 +282,18 @@ public class MatchInfo : MonoBehaviour {
 		var sec = Mathf.RoundToInt(time%60);
 		DrawNumber((min<10?"0":"")+min.ToString(), pos, 0.4f, 0);
 		// separator
-		var separatorWidth = digit[10].width*@is*0.4f;
-		var separatorHeight = digit[10].height*@is*0.4f;
-		GUI.DrawTexture(new Rect(pos.x+45*@is, pos.y-separatorHeight*0.5f, separatorWidth, separatorHeight), digit[10]);
-		DrawNumber((sec<10?"0":"")+sec.ToString(), pos+new Vector2(67.5f*@is,0), 0.4f, 0);
+		var separatorWidth = digit[10].width*scaleFactor*0.4f;
+		var separatorHeight = digit[10].height*scaleFactor*0.4f;
+		GUI.DrawTexture(new Rect(pos.x+45*scaleFactor, pos.y-separatorHeight*0.5f, separatorWidth, separatorHeight), digit[10]);
+		DrawNumber((sec<10?"0":"")+sec.ToString(), pos+new Vector2(67.5f*scaleFactor,0), 0.4f, 0);
 	}
 	
 	private void DrawItemProgress(Vector2 center)
 	{
-		var texBgWidth = texItemProgBg.width*@is;
-		var texBgHeight = texItemProgBg.height*@is;
-		var texBarWidth = texItemProgBar.width*@is;
-		var texBarHeight = texItemProgBar.height*@is;
+		var texBgWidth = texItemProgBg.width*scaleFactor;
+		var texBgHeight = texItemProgBg.height*scaleFactor;
+		var texBarWidth = texItemProgBar.width*scaleFactor;
+		var texBarHeight = texItemProgBar.height*scaleFactor;
 		GUI.DrawTexture(new Rect(center.x-texBgWidth*0.5f, center.y-texBgHeight*0.5f, texBgWidth, texBgHeight), texItemProgBg);
 		GUI.DrawTexture(new Rect(center.x-texBarWidth*0.5f, center.y-texBarHeight*0.5f, texBarWidth*itemProgress, texBarHeight), texItemProgBar);
 		GUI.DrawTexture(new Rect(center.x-texBgWidth*0.5f, center.y-texBgHeight*0.5f, texBgWidth, texBgHeight), texItemProgShadow);

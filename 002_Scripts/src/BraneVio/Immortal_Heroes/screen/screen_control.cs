@@ -57,7 +57,7 @@ public class ScreenControl:MonoBehaviour
 
 	private int packageOpenNum;
 
-	private int[] EmptyPackageArray;
+	private int[] packageItems;
 
 	private float roomValue;
 
@@ -69,8 +69,8 @@ public class ScreenControl:MonoBehaviour
 	{
 		layers[5] =  new TextureLayer
 		(GameConstants.KMenuNext,  new Rect
-		(Screen.width - ((Texture)texIconNext).width * @is, Screen.height - ((Texture)texIconNext).height * @is,
-		 ((Texture)texIconNext).width * @is, ((Texture)texIconNext).height * @is), texIconNext);
+		(Screen.width - texIconNext.width * @is, Screen.height - texIconNext.height * @is,
+		 texIconNext.width * @is, texIconNext.height * @is), texIconNext);
 		int num = 0;
 		while (num < layers.Length)
 		{
@@ -90,8 +90,8 @@ public class ScreenControl:MonoBehaviour
 			layers[1].SetImage(Resources.Load("Tutorial/" + text) as Texture2D);
 			layers[2].SetVisible(true);
 
-			layers[0].Fade((float)0, 0.6f, 0.5f, EaseMotionEffect.Linear,
-			 (float)0, WrapMode.ClampForever);
+			layers[0].Fade(0f, 0.6f, 0.5f, EaseMotionEffect.Linear,
+			 0f, WrapMode.ClampForever);
 		}
 		haveStartFlag = false;
 	}
@@ -117,8 +117,8 @@ public class ScreenControl:MonoBehaviour
 		layers[1].SetImage(Resources.Load("Tutorial/" + text) as Texture2D);
 		layers[1].SetVisible(true);
 		layers[2].SetVisible(true);
-		layers[0].Fade((float)0, 0.6f, 0.5f, EaseMotionEffect.Linear,
-		 (float)0, WrapMode.ClampForever);
+		layers[0].Fade(0f, 0.6f, 0.5f, EaseMotionEffect.Linear,
+		 0f, WrapMode.ClampForever);
 	}
 
 	public virtual bool IsShowingHelp()
@@ -128,19 +128,18 @@ public class ScreenControl:MonoBehaviour
 
 	public virtual void Execute(int id)
 	{
-		ScreenControl screenControl = this;
-		int num = -1;
+		int index = -1;
 		for (int i = 0; i < layers.Length; i++)
 		{
 			if (layers[i].GetId() == id)
 			{
-				num = i;
+				index = i;
 				break;
 			}
 		}
-		if (num >= 0)
+		if (index >= 0)
 		{
-			screenControl.ExecuteMenu(num);
+			ExecuteMenu(index);
 		}
 	}
 
@@ -165,10 +164,10 @@ public class ScreenControl:MonoBehaviour
 		layers = new TextureLayer[6 + packageNum] ;
 		layers[0] = new TextureLayer(- 1, new Rect(0, 0, Screen.width, Screen.height), texDim);
 		layers[1] = new TextureLayer(GameConstants.KMenuClose, new Rect(Screen.width * 0.5f - 341f * this.@is, Screen.height * 0.5f - 164f * this.@is, 682 * this.@is, 328 * this.@is), null);
-		layers[2] = new TextureLayer(GameConstants.KMenuKnowAndClose, new Rect( Screen.width - 104 *this.@is - ((Texture)texIKnow).width * this.@is * 0.5f , 40 * this.@is - ((Texture)texIKnow).height * this.@is * 0.5f, ((Texture)texIKnow).width * this.@is, ((Texture)texIKnow).height * this.@is), texIKnow);
-		layers[3] = new TextureLayer(GameConstants.KMenuPause, new Rect( Screen.width - 67.5f * this.@is - ((Texture)texIconPause).width * this.@is * 0.5f , 45 * this.@is - ((Texture)texIconPause).height * this.@is * 0.5f, ((Texture)texIconPause).width * this.@is, ((Texture)texIconPause).height * this.@is), texIconPause);
-		layers[4] = new TextureLayer(GameConstants.KMenuLevelMenu, new Rect( Screen.width - 67.5f * this.@is - ((Texture)texIconMenu).width * this.@is * 0.5f , 45 * this.@is - ((Texture)texIconMenu).height * this.@is * 0.5f, ((Texture)texIconMenu).width * this.@is, ((Texture)texIconMenu).height * this.@is), texIconMenu);
-		layers[5] = new TextureLayer(GameConstants.KMenuNext, new Rect(Screen.width - ((Texture)texIconNext).width * this.@is, Screen.height - ((Texture)texIconNext).height * this.@is, ((Texture)texIconNext).width * this.@is, ((Texture)texIconNext).height * this.@is), texIconNext);
+		layers[2] = new TextureLayer(GameConstants.KMenuKnowAndClose, new Rect( Screen.width - 104 *this.@is - texIKnow.width * this.@is * 0.5f , 40 * this.@is - texIKnow.height * this.@is * 0.5f, texIKnow.width * this.@is, texIKnow.height * this.@is), texIKnow);
+		layers[3] = new TextureLayer(GameConstants.KMenuPause, new Rect( Screen.width - 67.5f * this.@is - texIconPause.width * this.@is * 0.5f , 45 * this.@is - texIconPause.height * this.@is * 0.5f, texIconPause.width * this.@is, texIconPause.height * this.@is), texIconPause);
+		layers[4] = new TextureLayer(GameConstants.KMenuLevelMenu, new Rect( Screen.width - 67.5f * this.@is - texIconMenu.width * this.@is * 0.5f , 45 * this.@is - texIconMenu.height * this.@is * 0.5f, texIconMenu.width * this.@is, texIconMenu.height * this.@is), texIconMenu);
+		layers[5] = new TextureLayer(GameConstants.KMenuNext, new Rect(Screen.width - texIconNext.width * this.@is, Screen.height - texIconNext.height * this.@is, texIconNext.width * this.@is, texIconNext.height * this.@is), texIconNext);
 
 		InitPackage();
 		platformer = (PlatformerController) this.character.GetComponent(typeof(PlatformerController));
@@ -190,11 +189,11 @@ public class ScreenControl:MonoBehaviour
 	public virtual void SetPackage()
 	{
 		int num = 0;
-		this.EmptyPackageArray = new int[packageOpenNum];
+		this.packageItems = new int[packageOpenNum];
 		num = 0;
 		while (num < packageOpenNum)
 		{
-			this.EmptyPackageArray[num] = 0;
+			this.packageItems[num] = 0;
 			num++;
 		}
 		num = 0;
@@ -220,12 +219,12 @@ public class ScreenControl:MonoBehaviour
 			itemOrder = PlayerPrefs.GetInt("PackageNum" + i, 0);
 			if (itemOrder > 0)
 			{
-				EmptyPackageArray[i] = itemOrder;
+				packageItems[i] = itemOrder;
 				this.layers[6 + i] = new TextureLayer(GameConstants.KMenuPackage + i, new Rect((texIconOpen.width + this.roomValue) * (this.@is * i) + this.roomValue, Screen.height - texIconOpen.height * this.@is, texIconOpen.width * this.@is, texIconOpen.height * this.@is), this.texIconItem[itemOrder - 1]);
 			}
 			else
 			{
-				EmptyPackageArray[i] = 0;
+				packageItems[i] = 0;
 				this.layers[6 + i] = new TextureLayer(-1, new Rect((texIconOpen.width + this.roomValue) * (this.@is * i) + this.roomValue, Screen.height - texIconOpen.height * this.@is, texIconOpen.width * this.@is, texIconOpen.height * this.@is), this.texIconOpen);
 			}
 			i++;
@@ -251,25 +250,22 @@ public class ScreenControl:MonoBehaviour
 	public virtual bool CtrlPackage(int id, bool enable)
 	{
 		int itemIndex = 0;
-		bool result;
 		if (enable)
 		{
 			if (id > 0)
 			{
-				for (itemIndex = 0; itemIndex < EmptyPackageArray.Length; itemIndex++)
+				for (itemIndex = 0; itemIndex < packageItems.Length; itemIndex++)
 				{
-					if (EmptyPackageArray[itemIndex] == 0)
+					if (packageItems[itemIndex] == 0)
 					{
 						if (this.gameLogic.SetItemNum(id, false))
 						{
 							this.layers[6 + itemIndex] = new TextureLayer(GameConstants.KMenuPackage + itemIndex, new Rect((texIconOpen.width + roomValue) * (this.@is * itemIndex) + roomValue, Screen.height - texIconOpen.height * this.@is, texIconOpen.width * this.@is, texIconOpen.height * this.@is), this.texIconItem[id - 1]);
-							EmptyPackageArray[itemIndex] = id;
+							packageItems[itemIndex] = id;
 							PlayerPrefs.SetInt("PackageNum" + itemIndex, id);
-							result = true;
-							return result;
+							return true;
 						}
-						result = false;
-						return result;
+						return false;
 					}
 				}
 			}
@@ -278,41 +274,36 @@ public class ScreenControl:MonoBehaviour
 		{
 			itemIndex = id;
 			layers[6 + itemIndex] = new TextureLayer(-1, new Rect((texIconOpen.width + roomValue) * (this.@is * itemIndex) + roomValue, Screen.height - texIconOpen.height * this.@is, texIconOpen.width * this.@is, texIconOpen.height * this.@is), this.texIconOpen);
-			EmptyPackageArray[itemIndex] = 0;
+			packageItems[itemIndex] = 0;
 			PlayerPrefs.SetInt("PackageNum" + itemIndex, 0);
 		}
-		else if (gameLogic.SetItemNum(EmptyPackageArray[id], true))
+		else if (gameLogic.SetItemNum(packageItems[id], true))
 		{
 			itemIndex = id;
 			layers[6 + itemIndex] = new TextureLayer(-1, new Rect((texIconOpen.width + roomValue) * (@is * itemIndex) + roomValue, Screen.height - texIconOpen.height * this.@is, texIconOpen.width * this.@is, texIconOpen.height * this.@is), this.texIconOpen);
-			EmptyPackageArray[itemIndex] = 0;
+			packageItems[itemIndex] = 0;
 			PlayerPrefs.SetInt("PackageNum" + itemIndex, 0);
 		}
-		result = false;
-		return result;
+		return false;
 	}
 
 	private int CheckPackageTool(int id)
 	{
-		int num = 0;
-		int result;
-		while (num < EmptyPackageArray.Length)
+		int slot = 0;
+		while (slot < packageItems.Length)
 		{
-			if (EmptyPackageArray[num] == id)
+			if (packageItems[slot] == id)
 			{
-				result = num + 1;
-				return result;
+				return slot + 1;
 			}
-			num++;
+			slot++;
 		}
-		result = 0;
-		return result;
+		return 0;
 	}
 
 	public virtual void ShowUseTimeTool()
 	{
-		ScreenControl screenControl = this;
-		this.timeToolIndex = screenControl.CheckPackageTool(5);
+		this.timeToolIndex = CheckPackageTool(GameConstants.KEquipmentTime);
 		if (this.timeToolIndex > 0)
 		{
 			this.timeToolIndex--;
@@ -327,10 +318,10 @@ public class ScreenControl:MonoBehaviour
 		{
 			platformer.SetShowTime();
 			CtrlPackage(timeToolIndex, false);
-			int num1 = PlayerPrefs.GetInt("TimeSandNum", 0);
-			if (num1 > 0)
+			int timeSandNum = PlayerPrefs.GetInt("TimeSandNum", 0);
+			if (timeSandNum > 0)
 			{
-				PlayerPrefs.SetInt("TimeSandNum", num1 - 1);
+				PlayerPrefs.SetInt("TimeSandNum", timeSandNum - 1);
 			}
 			Utils.PlaySfx("time", 1f);
 		}
@@ -340,53 +331,51 @@ public class ScreenControl:MonoBehaviour
 		this.saveMeCtrl.DisableShow();
 		if (platformer.CanUseTimeFlag)
 		{
-			int num = PlayerPrefs.GetInt("TotalCoin", 0);
-			if (num >= GameConstants.KTimeToolPrice)
+			int totalCoin = PlayerPrefs.GetInt("TotalCoin", 0);
+			if (totalCoin >= GameConstants.KTimeToolPrice)
 			{
 				platformer.SetShowTime();
-				PlayerPrefs.SetInt("TotalCoin", num - GameConstants.KTimeToolPrice);
+				PlayerPrefs.SetInt("TotalCoin", totalCoin - GameConstants.KTimeToolPrice);
 				Utils.PlaySfx("time", 1f);
 			}
 		}
 	}
 	public virtual void SetRun()
 	{
-		ScreenControl screenControl = this;
-		this.layers[5] = new TextureLayer(GameConstants.KMenuRun, new Rect(Screen.width - ((Texture)this.texIconRun).width * this.@is, Screen.height - ((Texture)this.texIconRun).height * this.@is, ((Texture)this.texIconRun).width * this.@is, ((Texture)this.texIconRun).height * this.@is), this.texIconRun);
+		this.layers[5] = new TextureLayer(GameConstants.KMenuRun, new Rect(Screen.width - this.texIconRun.width * this.@is, Screen.height - this.texIconRun.height * this.@is, this.texIconRun.width * this.@is, this.texIconRun.height * this.@is), this.texIconRun);
 		this.SetPackage();
-		screenControl.ShowPackageHelp();
+		ShowPackageHelp();
 	}
 
 	public virtual void Update()
 	{
-		ScreenControl screenControl = this;
 		if (!showGUI)
 		{
 			return;
 		}
 
-		Vector2 vector = Input.mousePosition;
-		vector.y = (float)Screen.height - vector.y;
+		Vector2 mousePosition = Input.mousePosition;
+		mousePosition.y = Screen.height - mousePosition.y;
 		int num;
 		 num = 0;
 		int hit = 0;
-		Rect[] array = new Rect[layers.Length];
+		Rect[] hitRects = new Rect[layers.Length];
 		
-		for (num = 0; num < array.Length; num++)
+		for (num = 0; num < hitRects.Length; num++)
 		{
 			if (layers[num].IsEnabled() && layers[num].IsVisible() && layers[num].GetId() >= 0)
 			{
-				array[num] = layers[num].GetHitRect();
+				hitRects[num] = layers[num].GetHitRect();
 			}
 			else
 			{
-				array[num] = new Rect(0, 0, 0, 0);
+				hitRects[num] = new Rect(0, 0, 0, 0);
 			}
 		}
 		if (Input.GetMouseButtonDown(0))
 		{
 			lastPressedControl = -1;
-			hit = Utils.HitTest(vector, array);
+			hit = Utils.HitTest(mousePosition, hitRects);
 			if (hit >= 0)
 			{
 				lastPressedControl = hit;
@@ -404,10 +393,10 @@ public class ScreenControl:MonoBehaviour
 		{
 			if (lastPressedControl >= 0)
 			{
-				hit = Utils.HitTest(vector, array);
+				hit = Utils.HitTest(mousePosition, hitRects);
 				if (hit == lastPressedControl)
 				{
-					screenControl.ExecuteMenu(lastPressedControl);
+					ExecuteMenu(lastPressedControl);
 				}
 			}
 			lastPressedControl = -1;
@@ -420,12 +409,11 @@ public class ScreenControl:MonoBehaviour
 			layers[4].SetVisible(status == Status.MainMenu || status == Status.Renew);
 			layers[5].SetVisible(status == Status.MainMenu || status == Status.Renew);
 		}
-		TextureLayer[] array2 = layers;
 		int j = 0;
-		int length = array2.Length;
+		int length = layers.Length;
 		while (j < length)
 		{
-			TextureLayer layer = array2[j];
+			TextureLayer layer = layers[j];
 			if (layer.IsVisible() && layer.IsAnimating() && layer.IsEnabled())
 			{
 				layer.Animate();
@@ -440,12 +428,11 @@ public class ScreenControl:MonoBehaviour
 		{
 			return;
 		}
-		TextureLayer[] array = layers;
 		int i = 0;
-		int length = array.Length;
+		int length = layers.Length;
 		while (i < length)
 		{
-			TextureLayer layer = array[i];
+			TextureLayer layer = layers[i];
 			if (layer.IsVisible() && layer.IsEnabled())
 			{
 				layer.Draw();
@@ -456,101 +443,101 @@ public class ScreenControl:MonoBehaviour
 
 	private void ExecuteMenu(int index)
 	{
-		bool flag = false;
-		int num = layers[index].GetId();
-		if (num == GameConstants.KMenuClose || num == GameConstants.KMenuKnowAndClose)
+		bool handled = false;
+		int menuId = layers[index].GetId();
+		if (menuId == GameConstants.KMenuClose || menuId == GameConstants.KMenuKnowAndClose)
 		{
 			layers[1].SetVisible(false);
 			layers[2].SetVisible(false);
-			layers[0].Fade(0.6f, (float)0, 0.5f, EaseMotionEffect.Linear, (float)0, WrapMode.ClampForever);
-			if (num == GameConstants.KMenuKnowAndClose)
+			layers[0].Fade(0.6f, 0f, 0.5f, EaseMotionEffect.Linear, 0f, WrapMode.ClampForever);
+			if (menuId == GameConstants.KMenuKnowAndClose)
 			{
 				gameSettingManager.TurnOffHelpControl();
 				gameSettingManager.Save();
 			}
-			flag = true;
+			handled = true;
 		}
-		else if (num >= GameConstants.KMenuPackage && num < (GameConstants.KMenuPackage + GameConstants.KDressCount))
+		else if (menuId >= GameConstants.KMenuPackage && menuId < (GameConstants.KMenuPackage + GameConstants.KDressCount))
 		{
-			flag = true;
-			int num2 = num - GameConstants.KMenuPackage;
+			handled = true;
+			int slot = menuId - GameConstants.KMenuPackage;
 			if (haveStartFlag)
 			{
-				int num3 = 0;
-				int num4 = this.EmptyPackageArray[num2];
-				if (num4 == GameConstants.KEquipmentWing)
+				int itemCount = 0;
+				int itemId = this.packageItems[slot];
+				if (itemId == GameConstants.KEquipmentWing)
 				{
 					if (platformer.CanUseWingFlag)
 					{
 						platformer.SetShowWing(true);
-						CtrlPackage(num2, false);
-						num3 = PlayerPrefs.GetInt("AngelWingsNum", 0);
-						if (num3 > 0)
+						CtrlPackage(slot, false);
+						itemCount = PlayerPrefs.GetInt("AngelWingsNum", 0);
+						if (itemCount > 0)
 						{
-							PlayerPrefs.SetInt("AngelWingsNum", num3 - 1);
+							PlayerPrefs.SetInt("AngelWingsNum", itemCount - 1);
 						}
 						Utils.PlaySfx("wing", 1f);
 					}
 				}
-				else if (num4 == GameConstants.KEquipmentBlink)
+				else if (itemId == GameConstants.KEquipmentBlink)
 				{
 					if (platformer.CanUseBlinkFlag)
 					{
 						platformer.SetShowBlink();
-						CtrlPackage(num2, false);
-						num3 = PlayerPrefs.GetInt("BlinkNum", 0);
-						if (num3 > 0)
+						CtrlPackage(slot, false);
+						itemCount = PlayerPrefs.GetInt("BlinkNum", 0);
+						if (itemCount > 0)
 						{
-							PlayerPrefs.SetInt("BlinkNum", num3 - 1);
+							PlayerPrefs.SetInt("BlinkNum", itemCount - 1);
 						}
 						Utils.PlaySfx("blink", 1f);
 						gameLogic.PopupItem(9);
 					}
 				}
-				else if (num4 == GameConstants.KEquipmentFuel)
+				else if (itemId == GameConstants.KEquipmentFuel)
 				{
 					if (platformer.CanUseFuelFlag)
 					{
 						platformer.SetFuel();
-						this.CtrlPackage(num2, false);
-						num3 = PlayerPrefs.GetInt("FuelNum", 0);
-						if (num3 > 0)
+						this.CtrlPackage(slot, false);
+						itemCount = PlayerPrefs.GetInt("FuelNum", 0);
+						if (itemCount > 0)
 						{
-							PlayerPrefs.SetInt("FuelNum", num3 - 1);
+							PlayerPrefs.SetInt("FuelNum", itemCount - 1);
 						}
 					}
 				}
-				else if (num4 == GameConstants.KEquipmentSuction)
+				else if (itemId == GameConstants.KEquipmentSuction)
 				{
 					if (platformer.CanUseMagentFlag)
 					{
 						platformer.SetShowMagent(true);
-						this.CtrlPackage(num2, false);
-						num3 = PlayerPrefs.GetInt("GoldMagnetNum", 0);
-						if (num3 > 0)
+						this.CtrlPackage(slot, false);
+						itemCount = PlayerPrefs.GetInt("GoldMagnetNum", 0);
+						if (itemCount > 0)
 						{
-							PlayerPrefs.SetInt("GoldMagnetNum", num3 - 1);
+							PlayerPrefs.SetInt("GoldMagnetNum", itemCount - 1);
 						}
 					}
 				}
-				else if (num4 == GameConstants.KEquipmentTime)
+				else if (itemId == GameConstants.KEquipmentTime)
 				{
-					this.timeToolIndex = num2;
+					this.timeToolIndex = slot;
 					this.UseTimeTool();
 				}
-				else if (num4 == GameConstants.KEquipmentRocket && platformer.CanUseRocketFlag)
+				else if (itemId == GameConstants.KEquipmentRocket && platformer.CanUseRocketFlag)
 				{
 					gameLogic.BoxPickup(6);
-					this.CtrlPackage(num2, false);
-					num3 = PlayerPrefs.GetInt("RocketNum", 0);
-					if (num3 > 0)
+					this.CtrlPackage(slot, false);
+					itemCount = PlayerPrefs.GetInt("RocketNum", 0);
+					if (itemCount > 0)
 					{
-						PlayerPrefs.SetInt("RocketNum", num3 - 1);
+						PlayerPrefs.SetInt("RocketNum", itemCount - 1);
 					}
 				}
 				platformer.CtrlControl(true);
 			}
-			else if (num2 == packageOpenNum)
+			else if (slot == packageOpenNum)
 			{
 				GameConstants.KMenuShopBackScene = 1;
 				GameConstants.KMenuShopSelectElement = 1;
@@ -559,13 +546,13 @@ public class ScreenControl:MonoBehaviour
 			}
 			else
 			{
-				CtrlPackage(num2, false);
+				CtrlPackage(slot, false);
 			}
 		}
-		if (!flag)
+		if (!handled)
 		{
-			this.gameLogic.OnMenuCommand(num);
-			if (num == GameConstants.KMenuNext)
+			this.gameLogic.OnMenuCommand(menuId);
+			if (menuId == GameConstants.KMenuNext)
 			{
 				this.SetRun();
 			}

@@ -16,7 +16,7 @@ public class ScreenEffect : MonoBehaviour
 
 	public Texture2D texInfoLoading;
 
-	private float @is = 1f;
+	private float scaleFactor = 1f;
 
 	private float startTime;
 
@@ -28,14 +28,13 @@ public class ScreenEffect : MonoBehaviour
 
 	public virtual void Flash(string color, float[] triple)
 	{
-		ScreenEffect screenEffect = this;
 		if (flash == null)
 		{
 			flash =  new TextureLayer
 			(-1,  new Rect
 			(0, 0, Screen.width, Screen.height), texFlashBlack);
 		}
-		screenEffect.SetFlashColor(color);
+		SetFlashColor(color);
 		flashTriParam = triple;
 		flash.SetAlpha((triple[1] < triple[2]) ? 0 : 1);
 		startTime = Time.time;
@@ -57,27 +56,27 @@ public class ScreenEffect : MonoBehaviour
 		{
 			info =  new TextureLayer
 			(-1,  new Rect
-			(((Screen.width)) * 0.5f - texInfoLoading.width * 0.5f * @is, ((Screen.height)) * 0.5f - texInfoLoading.height * 0.5f * @is, (this.texInfoLoading.width) * @is, (texInfoLoading.height) * @is), texInfoLoading);
+			(((Screen.width)) * 0.5f - texInfoLoading.width * 0.5f * scaleFactor, ((Screen.height)) * 0.5f - texInfoLoading.height * 0.5f * scaleFactor, (this.texInfoLoading.width) * scaleFactor, (texInfoLoading.height) * scaleFactor), texInfoLoading);
 		}
 	}
 
 	public virtual void Awake()
 	{
-		@is = Utils.GetScreenResProfile();
-		if (@is < GameConstants.KScreenRes640960)
+		scaleFactor = Utils.GetScreenResProfile();
+		if (scaleFactor < GameConstants.KScreenRes640960)
 		{
-			if (@is == GameConstants.KScreenRes320480)
+			if (scaleFactor == GameConstants.KScreenRes320480)
 			{
-				@is = 0.5f;
+				scaleFactor = 0.5f;
 			}
 			else
 			{
-				@is = 1;
+				scaleFactor = 1;
 			}
 		}
 		else
 		{
-			@is = 1;
+			scaleFactor = 1;
 		}
 	}
 
@@ -88,23 +87,23 @@ public class ScreenEffect : MonoBehaviour
 			float time = Time.time;
 			if (flashTriParam != null && flash != null)
 			{
-				float num = time - startTime;
+				float elapsed = time - startTime;
 				float rate = 0.0f;
 				if (flashTriParam[1] > 0 && flashTriParam[2] > 0)
 				{
-					if (num <= flashTriParam[0])
+					if (elapsed <= flashTriParam[0])
 					{
-						rate = Mathf.InverseLerp(0, flashTriParam[0], num);
+						rate = Mathf.InverseLerp(0, flashTriParam[0], elapsed);
 						flash.SetAlpha(rate);
 					}
-					else if (num <= flashTriParam[1])
+					else if (elapsed <= flashTriParam[1])
 					{
 						rate = 1f;
 						flash.SetAlpha(rate);
 					}
-					else if (num <= flashTriParam[2])
+					else if (elapsed <= flashTriParam[2])
 					{
-						rate = 1 - Mathf.InverseLerp(flashTriParam[1], flashTriParam[2], num);
+						rate = 1 - Mathf.InverseLerp(flashTriParam[1], flashTriParam[2], elapsed);
 						flash.SetAlpha(rate);
 					}
 					else
@@ -114,15 +113,15 @@ public class ScreenEffect : MonoBehaviour
 						startTime = -1;
 					}
 				}
-				else if (num <= flashTriParam[0])
+				else if (elapsed <= flashTriParam[0])
 				{
 					if (flashTriParam[1] < flashTriParam[2])
 					{
-						rate = Mathf.InverseLerp(0, flashTriParam[0], num);
+						rate = Mathf.InverseLerp(0, flashTriParam[0], elapsed);
 					}
 					else
 					{
-						rate = 1 - Mathf.InverseLerp(0, flashTriParam[0], num);
+						rate = 1 - Mathf.InverseLerp(0, flashTriParam[0], elapsed);
 					}
 					flash.SetAlpha(rate);
 				}

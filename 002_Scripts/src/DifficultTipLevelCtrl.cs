@@ -39,7 +39,6 @@ public class DifficultTipLevelCtrl : MonoBehaviour
 
     public virtual void SetStarNum(int num)
     {
-        var self_ = this;
         if (num > 99)
         {
             transform.FindChild("1")
@@ -94,12 +93,11 @@ public class DifficultTipLevelCtrl : MonoBehaviour
                     .mainTexture = numTexture[num];
             }
         }
-        self_.EnterBigLevelChangeBigLevelTip(bigLevel);
+        EnterBigLevelChangeBigLevelTip(bigLevel);
     }
 
     public virtual void SetLittleLevelNum(int num)
     {
-        var self_ = this;
         levelNum = num;
         num = (num + 1);
         if (num > 9)
@@ -124,59 +122,58 @@ public class DifficultTipLevelCtrl : MonoBehaviour
             transform.FindChild("Number32")
                 .renderer.enabled = false;
         }
-        self_.ChangeBigLevelTip();
+        ChangeBigLevelTip();
     }
 
-    public virtual void SetLittleLevelGameNum(int num1, int num2)
+    public virtual void SetLittleLevelGameNum(int level, int nextLevel)
     {
-        var self_ = this;
-        num1 = (num1 + 1);
-        num2 = (num2 + 1);
-        if (num1 > 9)
+        level = (level + 1);
+        nextLevel = (nextLevel + 1);
+        if (level > 9)
         {
             transform.FindChild("Number11")
                 .renderer
                 .material
-                .mainTexture = numTexture[num1 / 10];
+                .mainTexture = numTexture[level / 10];
             transform.FindChild("Number12")
                 .renderer.enabled = true;
             transform.FindChild("Number12")
                 .renderer
                 .material
-                .mainTexture = numTexture[num1 % 10];
+                .mainTexture = numTexture[level % 10];
         }
         else
         {
             transform.FindChild("Number11")
                 .renderer
                 .material
-                .mainTexture = numTexture[num1];
+                .mainTexture = numTexture[level];
             transform.FindChild("Number12")
                 .renderer.enabled = false;
         }
-        if (num2 > 9)
+        if (nextLevel > 9)
         {
             transform.FindChild("Number21")
                 .renderer
                 .material
-                .mainTexture = numTexture[num2 / 10];
+                .mainTexture = numTexture[nextLevel / 10];
             transform.FindChild("Number22")
                 .renderer.enabled = true;
             transform.FindChild("Number22")
                 .renderer
                 .material
-                .mainTexture = numTexture[num2 % 10];
+                .mainTexture = numTexture[nextLevel % 10];
         }
         else
         {
             transform.FindChild("Number21")
                 .renderer
                 .material
-                .mainTexture = numTexture[num2];
+                .mainTexture = numTexture[nextLevel];
             transform.FindChild("Number22")
                 .renderer.enabled = false;
         }
-        self_.ChangeBigLevelTip();
+        ChangeBigLevelTip();
     }
 
     private void EnterBigLevelChangeBigLevelTip(int bigLevel)
@@ -427,12 +424,11 @@ public class DifficultTipLevelCtrl : MonoBehaviour
 
     private void ADNo()
     {
-        var self_ = this;
         (GameObject
             .Find("Level Selector")
             .GetComponent(typeof(LevelSelector)) as LevelSelector)
             .ShowLittleLevel(1);
-        self_.KillMe();
+        KillMe();
     }
 
     private void ADYes()

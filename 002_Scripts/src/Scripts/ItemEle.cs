@@ -11,7 +11,7 @@ public class ItemEle : MonoBehaviour {
 
 	private Vector3						StartPosition = Vector3.zero;
 	private int							scrollBarBtnState = -1;
-	private float						CurrentLevel;
+	private float						dragDelta;
 	private float						scrollBarBtnBegnY;
 	private int							topNum;
 
@@ -52,7 +52,7 @@ public class ItemEle : MonoBehaviour {
 	private float						moveLength = 11f;
 	private float						moveNum = 3.0f;
 
-	private string[] expression 		=new string[]{
+	private string[] description 		=new string[]{
 		"chicken can easily fly \nthough hills.",
 		"chicken move forward \n50M ultra-speed.",
 		"the ability to get all gold \ncoins nearby ",
@@ -123,16 +123,15 @@ public class ItemEle : MonoBehaviour {
 		}else
 		{
 			int index =GameConstants.KMenuShopSelectElement;
-			float scrollNum =0;
-			if (index ==1 || index >=6) scrollNum =3; else scrollNum =index -2;
-			float scrollNum2 =scrollNum*3.5f;
+			float topRow =0;
+			if (index ==1 || index >=6) topRow =3; else topRow =index -2;
 
-			shopElement.transform.position =new Vector3(shopElement.transform.position.x,scrollNum2,shopElement.transform.position.z);
+			shopElement.transform.position =new Vector3(shopElement.transform.position.x,topRow*3.5f,shopElement.transform.position.z);
 
 			float scrollBarLocal =((moveLength/2 - (shopElement.transform.position.y - scrollBarBtnBegnY))/3.5f)*(9.0f/moveNum);
 			bar.transform.position =new Vector3(bar.transform.position.x,scrollBarLocal,bar.transform.position.z);
 			scrollBarBtnState =-1;
-			topNum =(int)scrollNum;
+			topNum =(int)topRow;
 
 			if(index ==1)ClickItem(6);
 			else ClickItem(index -2);
@@ -153,16 +152,16 @@ public class ItemEle : MonoBehaviour {
 			touchPos.y = Screen.height - touchPos.y;
 			int i;
 			//存储屏幕上的所有按键
-			UnityEngine.Rect[] r = new UnityEngine.Rect[commands.Length];
-			for (i = 0; i < r.Length; i++) {
-				r[i] = commands[i].GetHitRect();
+			UnityEngine.Rect[] hitRects = new UnityEngine.Rect[commands.Length];
+			for (i = 0; i < hitRects.Length; i++) {
+				hitRects[i] = commands[i].GetHitRect();
 			}
 			int hitTestResult;
 			if (Input.GetMouseButtonDown(0)) {
-				hitTestResult = Utils.HitTest(touchPos, r);
+				hitTestResult = Utils.HitTest(touchPos, hitRects);
 				StartPosition = Input.mousePosition;
 				scrollBarBtnState = 1;
-				CurrentLevel = 0;
+				dragDelta = 0;
 			} else if (Input.GetMouseButtonUp(0)) {
 				if (scrollBarBtnState != 0)
 					scrollBarBtnState = 0; 
@@ -170,28 +169,28 @@ public class ItemEle : MonoBehaviour {
 
 			
 			if (scrollBarBtnState == 1) {
-				CurrentLevel = (Input.mousePosition.y - StartPosition.y)/24;
+				dragDelta = (Input.mousePosition.y - StartPosition.y)/24;
 				StartPosition = Input.mousePosition;
 
 				//开始移动的检测
-				if(shopElement.transform.position.y + CurrentLevel >= scrollBarBtnBegnY && shopElement.transform.position.y + CurrentLevel <= moveLength){
+				if(shopElement.transform.position.y + dragDelta >= scrollBarBtnBegnY && shopElement.transform.position.y + dragDelta <= moveLength){
 					//处理滚动条的移动
 					float scrolBarPos =0;
 					float scrolBarlocal = 0;
-					shopElement.transform.position =new Vector3(shopElement.transform.position.x,shopElement.transform.position.y + CurrentLevel,shopElement.transform.position.z);
+					shopElement.transform.position =new Vector3(shopElement.transform.position.x,shopElement.transform.position.y + dragDelta,shopElement.transform.position.z);
 					scrolBarlocal =((moveLength/2 - (shopElement.transform.position.y - scrollBarBtnBegnY))/3.5f)*(9.0f/moveNum);
 					bar.transform.position =new Vector3(bar.transform.position.x,scrolBarlocal,bar.transform.position.z);
 				}
 			} else if (scrollBarBtnState == 0) {
-				float scrollFloat =0;
-				float scrollInt =0;
-				scrollFloat =(shopElement.transform.position.y - scrollBarBtnBegnY)/3.5f;
-				int scrollIFloat =UnityBuiltins.parseInt(scrollFloat);
-				float scrollEnd =scrollFloat - scrollIFloat;
-				if( Mathf.Abs(scrollEnd) >0.5f) scrollIFloat +=1;
-				scrollInt =scrollIFloat*3.5f;
+				float rowPos =0;
+				float snappedY =0;
+				rowPos =(shopElement.transform.position.y - scrollBarBtnBegnY)/3.5f;
+				int row =UnityBuiltins.parseInt(rowPos);
+				float fraction =rowPos - row;
+				if( Mathf.Abs(fraction) >0.5f) row +=1;
+				snappedY =row*3.5f;
 
-				shopElement.transform.position =new Vector3(shopElement.transform.position.x,scrollInt,shopElement.transform.position.z);
+				shopElement.transform.position =new Vector3(shopElement.transform.position.x,snappedY,shopElement.transform.position.z);
 
 				//处理滚动条的移动
 				float scrolBarPos =0;
@@ -202,12 +201,12 @@ public class ItemEle : MonoBehaviour {
 
 
 				scrollBarBtnState = -1;
-				topNum =scrollIFloat;
+				topNum =row;
 			}
 
 			if (Input.GetMouseButtonDown(0) ) {
 				lastPressedControl = -1;
-				i = Utils.HitTest(touchPos, r);
+				i = Utils.HitTest(touchPos, hitRects);
 				
 				if (i >= 0) {
 					lastPressedControl = i;
@@ -227,7 +226,7 @@ public class ItemEle : MonoBehaviour {
 			} else if (Input.GetMouseButtonUp(0)) {
 				//处理按下按键之后的逻辑
 				if (lastPressedControl > 0 ) {
-					i = Utils.HitTest(touchPos, r);
+					i = Utils.HitTest(touchPos, hitRects);
 					if (i == lastPressedControl) {
 						if(i >=2 && i<= totalToolNum){
 							ClickItem(i - 1 + Mathf.Abs(topNum)-1);
@@ -248,7 +247,7 @@ public class ItemEle : MonoBehaviour {
 		selectIndex =item;
 		SetSelectBg();
 		previewPic.renderer.material.mainTexture =previewTexture[item];
-		(previewText.GetComponent(typeof(TextMesh)) as TextMesh).text =expression[item];
+		(previewText.GetComponent(typeof(TextMesh)) as TextMesh).text =description[item];
 		if(selectIndex ==packPos){
 			if(PackLevel <5)commands[1].SetImage(texBuy[0]);
 			else commands[1].SetImage(texBuy[1]);

@@ -8,7 +8,7 @@ public class DressEle : MonoBehaviour {
     private int nextScene = -1;
     private Vector3 StartPosition=Vector3.zero;
     private int scrollBarBtnState = -1;
-    private float CurrentLevel=0;
+    private float dragDelta=0;
     private float scrollBarBtnBegnY;
 
     public GameObject shopElement;
@@ -34,15 +34,15 @@ public class DressEle : MonoBehaviour {
     private int EinsteinNum;
     private int HHoganNum;
     private int selectIndex;
-    private bool[] dressAvail = new bool[6];
+    private bool[] dressAvail = new bool[GameConstants.KDressCount];
     
-    private int totalToolNum = 6;
+    private int totalToolNum = GameConstants.KDressCount;
     private bool btnEnable = true;
     //scroll bar
     private float moveLength=7f;
     private float moveNum=2f;
     //dress description
-    string[] expression = {"Lovely beautiful chicken","A chief of the Oglala \nLakota", "A wise doctor", "Justicial Super man","Gentleman Mr.Qian", "Loyal intrepid warrior"};
+    string[] description = {"Lovely beautiful chicken","A chief of the Oglala \nLakota", "A wise doctor", "Justicial Super man","Gentleman Mr.Qian", "Loyal intrepid warrior"};
     //dress price
     string[] priceTool = {" ","1000", "2000", "3000", "5000", "5000"};
     string[] pricePack = {"1000", "2500", "4000", "4000"};
@@ -102,17 +102,17 @@ public class DressEle : MonoBehaviour {
 			ClickItem(0);
 		else{
 			int i = GameConstants.KMenuShopSelectElement;
-			float t=1;
+			float topRow=1;
 			if(i>=4)
-				t=2;
+				topRow=2;
 			else
-				t=i-1;
-			float offsetShop = t*3.5f;
+				topRow=i-1;
+			float offsetShop = topRow*3.5f;
 			Vector3 shopPos = shopElement.transform.position;
 			shopPos.y = offsetShop;
 			shopElement.transform.position = shopPos;
 			scrollBarBtnState = -1;	
-			topNum = (int)t;
+			topNum = (int)topRow;
 			float temp=moveLength/2-(shopElement.transform.position.y-scrollBarBtnBegnY);
 			temp/=3.5f;
 			temp*=9/moveNum;
@@ -140,7 +140,7 @@ public class DressEle : MonoBehaviour {
                 controlIndex = Utils.HitTest(mousePosition, hitRects);
                 StartPosition = Input.mousePosition;
                 scrollBarBtnState = 1;
-                CurrentLevel = 0;
+                dragDelta = 0;
 
             }
             else if (Input.GetMouseButtonUp(0)) {
@@ -149,11 +149,11 @@ public class DressEle : MonoBehaviour {
             }
 
             if (scrollBarBtnState == 1) {
-                CurrentLevel = (Input.mousePosition.y - StartPosition.y) / 24;
+                dragDelta = (Input.mousePosition.y - StartPosition.y) / 24;
                 StartPosition = Input.mousePosition;
-                if (shopElement.transform.position.y + CurrentLevel >= scrollBarBtnBegnY && shopElement.transform.position.y + CurrentLevel <= moveLength) {
+                if (shopElement.transform.position.y + dragDelta >= scrollBarBtnBegnY && shopElement.transform.position.y + dragDelta <= moveLength) {
                     Vector3 shopPos = shopElement.transform.position;
-                    shopPos.y = shopElement.transform.position.y + CurrentLevel;
+                    shopPos.y = shopElement.transform.position.y + dragDelta;
                     shopElement.transform.position = shopPos;
                     //scroll bar motion
                     float temp;
@@ -169,11 +169,11 @@ public class DressEle : MonoBehaviour {
                 float temp;
                 float offsetShop;
                 temp = (shopElement.transform.position.y - scrollBarBtnBegnY) / 3.5f;
-                int m = (int)(temp);
-                float isHalf = temp - m;
-                if (!(Mathf.Abs(isHalf) <= 0.5f))
-                    m += 1;
-                offsetShop = m * 3.5f;
+                int row = (int)(temp);
+                float fraction = temp - row;
+                if (!(Mathf.Abs(fraction) <= 0.5f))
+                    row += 1;
+                offsetShop = row * 3.5f;
                 Vector3 shopPos = shopElement.transform.position;
                 shopPos.y = offsetShop;
                 shopElement.transform.position = shopPos;
@@ -185,7 +185,7 @@ public class DressEle : MonoBehaviour {
                 barPos.y = temp;
                 bar.transform.position = barPos;
                 scrollBarBtnState = -1;
-                topNum = m;
+                topNum = row;
             }
 
 
@@ -222,7 +222,7 @@ public class DressEle : MonoBehaviour {
         selectIndex = item;//0,1,2...
         SetSelectBg();
         previewPic.renderer.material.mainTexture = previewTexture[item];
-        (previewText.GetComponent(typeof(TextMesh)) as TextMesh).text = expression[item];
+        (previewText.GetComponent(typeof(TextMesh)) as TextMesh).text = description[item];
         if (toolNum[selectIndex].transform.renderer.enabled) commands[7].SetImage(texBuy[1]);
         else commands[7].SetImage(texBuy[0]);
     }
@@ -241,27 +241,27 @@ public class DressEle : MonoBehaviour {
         QianNum = PlayerPrefs.GetInt("QianNum", 0);
         WasabiNum = PlayerPrefs.GetInt("WasabiNum", 0);
         //and available
-        if (RedCloudNum == 0 && dressAvail[1])
+        if (RedCloudNum == 0 && dressAvail[GameConstants.KDressItemIndian])
         {
             PlayerPrefs.SetInt("RedCloudNum", 1);
             RedCloudNum = 1;
         }
-        if (EinsteinNum == 0 && dressAvail[2])
+        if (EinsteinNum == 0 && dressAvail[GameConstants.KDressItemDoctor])
         {
             PlayerPrefs.SetInt("EinsteinNum", 1);
             EinsteinNum = 1;
         }
-        if (HHoganNum == 0 && dressAvail[3])
+        if (HHoganNum == 0 && dressAvail[GameConstants.KDressItemAmerica])
         {
             PlayerPrefs.SetInt("HHoganNum", 1);
             HHoganNum = 1;
         }
-        if (QianNum == 0 && dressAvail[4])
+        if (QianNum == 0 && dressAvail[GameConstants.KDressItemChina])
         {
             PlayerPrefs.SetInt("QianNum", 1);
             QianNum = 1;
         }
-        if (WasabiNum == 0 && dressAvail[5])
+        if (WasabiNum == 0 && dressAvail[GameConstants.KDressItemJapan])
         {
             PlayerPrefs.SetInt("WasabiNum", 1);
             WasabiNum = 1;

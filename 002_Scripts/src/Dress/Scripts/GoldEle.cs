@@ -8,7 +8,7 @@ public class GoldEle : MonoBehaviour {
     private int nextScene = -1;
     private Vector3 StartPosition = Vector3.zero;
     private int scrollBarBtnState = -1;
-    private float CurrentLevel = 0;
+    private float dragDelta = 0;
     private float scrollBarBtnBegnY;
     private int topNum;
 
@@ -113,7 +113,7 @@ public class GoldEle : MonoBehaviour {
                 controlIndex = Utils.HitTest(mousePosition, hitRects);
                 StartPosition = Input.mousePosition;
                 scrollBarBtnState = 1;
-                CurrentLevel = 0;
+                dragDelta = 0;
             }
             else if (Input.GetMouseButtonUp(0))
             {
@@ -122,13 +122,13 @@ public class GoldEle : MonoBehaviour {
             }
             if (scrollBarBtnState == 1)
             {
-                CurrentLevel = (Input.mousePosition.y - StartPosition.y) / 24;
+                dragDelta = (Input.mousePosition.y - StartPosition.y) / 24;
                 StartPosition = Input.mousePosition;
-                if (shopElement.transform.position.y + CurrentLevel >= scrollBarBtnBegnY &&
-                   shopElement.transform.position.y + CurrentLevel <= moveLength)
+                if (shopElement.transform.position.y + dragDelta >= scrollBarBtnBegnY &&
+                   shopElement.transform.position.y + dragDelta <= moveLength)
                 {
                     Vector3 shopPos = shopElement.transform.position;
-                    shopPos.y = shopElement.transform.position.y + CurrentLevel;
+                    shopPos.y = shopElement.transform.position.y + dragDelta;
                     shopElement.transform.position = shopPos;
 
                     //scroll bar motion
@@ -146,11 +146,11 @@ public class GoldEle : MonoBehaviour {
                 float temp;
                 float offsetShop;
                 temp = (shopElement.transform.position.y - scrollBarBtnBegnY) / 3.5f;
-                int m = (int)(temp);
-                float isHalf = temp - m;
-                if (!(Mathf.Abs(isHalf) <= 0.5f))
-                    m += 1;
-                offsetShop = m * 3.5f;
+                int row = (int)(temp);
+                float fraction = temp - row;
+                if (!(Mathf.Abs(fraction) <= 0.5f))
+                    row += 1;
+                offsetShop = row * 3.5f;
 
                 Vector3 shopPos = shopElement.transform.position;
                 shopPos.y = offsetShop;
@@ -165,7 +165,7 @@ public class GoldEle : MonoBehaviour {
                 barPos.y = temp;
                 bar.transform.position = barPos;
                 scrollBarBtnState = -1;
-                topNum = m;
+                topNum = row;
             }
 
             if (Input.GetMouseButtonDown(0))
@@ -194,15 +194,15 @@ public class GoldEle : MonoBehaviour {
                     controlIndex = Utils.HitTest(mousePosition, hitRects);
                     if (controlIndex == lastPressedControl)
                     {
-                        int temp = controlIndex + Mathf.Abs(topNum);
-                        if (temp >= 1 && temp < (1 + eleNum))
+                        int scrolledIndex = controlIndex + Mathf.Abs(topNum);
+                        if (scrolledIndex >= 1 && scrolledIndex < (1 + eleNum))
                         {
-                            selectIndex = temp - 1;
+                            selectIndex = scrolledIndex - 1;
                             SetSelectBg();
                         }
                         else if (controlIndex >= (1 + eleNum) && controlIndex < (1 + eleNum + eleNum))
                         {
-                            selectIndex = temp - (1 + eleNum);
+                            selectIndex = scrolledIndex - (1 + eleNum);
                             SetSelectBg();
 
                             AskBuy();

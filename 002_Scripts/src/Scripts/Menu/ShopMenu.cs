@@ -22,7 +22,7 @@ public class ShopMenu : MonoBehaviour{
 	public Texture2D[] 			texBtn;
 	private int 				scrollBarBtnState = -1;	
 	
-	private	float				CurrentLevel;
+	private	float				dragDelta;
 	private float				scrollBarBtnBegnY;
 	private bool				btnEnable = true;
 	private int					elementNum;

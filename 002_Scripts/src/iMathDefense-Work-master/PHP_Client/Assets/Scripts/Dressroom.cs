@@ -37,9 +37,9 @@ public class DressRoom : MonoBehaviour
 
 	public IEnumerator Start()
 	{
-		float iip = Utils.GetScreenResProfile();
-		if (iip >= GameConstants.KScreenRes640960) iip = 1.3f;
-		else iip = ((iip == GameConstants.KScreenRes320480) ? 0.67f : 1);
+		float scaleFactor = Utils.GetScreenResProfile();
+		if (scaleFactor >= GameConstants.KScreenRes640960) scaleFactor = 1.3f;
+		else scaleFactor = ((scaleFactor == GameConstants.KScreenRes320480) ? 0.67f : 1);
 		    
 		if (isEquipmentFlag) {
 			//equipment
@@ -87,9 +87,9 @@ public class DressRoom : MonoBehaviour
 		controls = new AnimPlane[dressAvail.Length];
 		labels = new GameObject[dressAvail.Length];
 		float delta = 22f / (dressAvail.Length - 1);
-		float itemWidth = ((ipad) ? 128 : 90) * iip;
-		float itemHeight = ((ipad) ? 128 : 90) * iip; 
-		float itemInterval = ((ipad) ? 28 : 24) * iip;
+		float itemWidth = ((ipad) ? 128 : 90) * scaleFactor;
+		float itemHeight = ((ipad) ? 128 : 90) * scaleFactor; 
+		float itemInterval = ((ipad) ? 28 : 24) * scaleFactor;
 		float itemX = (Screen.width - itemWidth * dressAvail.Length - itemInterval * Mathf.Max(0, dressAvail.Length - 1)) / 2;
 		float itemY = Screen.height * ((!ipad) ? 0.26f : 0.27f) - itemHeight / 2;
 		item = new GameObject[dressAvail.Length];
@@ -127,16 +127,13 @@ public class DressRoom : MonoBehaviour
 	}
 	public void GetItemNum() {
 		ItemNumArray = new int[dressAvail.Length];
-		int num = 0;
 		for (int i = 0; i < dressAvail.Length; i++) {
-			string itemnum = GetNameFromItemNum(i);
-			num = PlayerPrefs.GetInt(GetNameFromItemNum(i),0);
-			ItemNumArray[i] = num;
+			ItemNumArray[i] = PlayerPrefs.GetInt(GetNameFromItemNum(i),0);
 		}
 		for (int i = 0; i < PlayerPrefs.GetInt("PackLevel",2); i++) {
-			int a=PlayerPrefs.GetInt("PackageNum" + i,0);
-			if (a>0) {
-				ItemNumArray[a-1]=ItemNumArray[a-1]-1;	
+			int slotItemId=PlayerPrefs.GetInt("PackageNum" + i,0);
+			if (slotItemId>0) {
+				ItemNumArray[slotItemId-1]=ItemNumArray[slotItemId-1]-1;	
 			}		
 		}
 	}
@@ -216,18 +213,17 @@ public class DressRoom : MonoBehaviour
 	}
 	public void Update()
 	{
-		Vector2 pt = Input.mousePosition;
-		pt.y = Screen.height - pt.y;
-		Rect[] pts = new Rect[this.controls.Length];
-		for (int i = 0; i < pts.Length; i++)
+		Vector2 mousePosition = Input.mousePosition;
+		mousePosition.y = Screen.height - mousePosition.y;
+		Rect[] hitRects = new Rect[this.controls.Length];
+		for (int i = 0; i < hitRects.Length; i++)
 		{
-			Rect box = controls[i].GetHitRect();
-			pts[i] = box;
+			hitRects[i] = controls[i].GetHitRect();
 		}
 		if (Input.GetMouseButtonDown(0))
 		{
 			lastPressedControl = -1;
-			int idx = Utils.HitTest(pt, pts);
+			int idx = Utils.HitTest(mousePosition, hitRects);
 			if (idx >= 0)
 			{
 				lastPressedControl = idx;
@@ -240,29 +236,29 @@ public class DressRoom : MonoBehaviour
 		{
 			if (lastPressedControl >= 0)
 			{
-				int idx = Utils.HitTest(pt, pts);
+				int idx = Utils.HitTest(mousePosition, hitRects);
 				if (idx == lastPressedControl) this.ExecuteMenu(lastPressedControl);
 			}
 			lastPressedControl = -1;
 		}
 	}
 	
-	private void ShowDialog(int type,int num) {
+	private void ShowDialog(int type,int selectElement) {
 		if (!haveShowDialogFlag) {
 			haveShowDialogFlag = true;
 			screenControl.active = false;
 
-			GameObject gameObject = GameObject.Find("DialogPrefab");
-			((DialogCtrl)gameObject.GetComponent(typeof(DialogCtrl))).dialogType = 4;
-			gameObject.transform.position = new Vector3(10,2,-4);
+			GameObject dialog = GameObject.Find("DialogPrefab");
+			((DialogCtrl)dialog.GetComponent(typeof(DialogCtrl))).dialogType = 4;
+			dialog.transform.position = new Vector3(10,2,-4);
 			if (type == 1) {
-				((TextMesh)gameObject.transform.FindChild("Word").GetComponent(typeof(TextMesh))).text = "Would you like \nto get this item ?";
+				((TextMesh)dialog.transform.FindChild("Word").GetComponent(typeof(TextMesh))).text = "Would you like \nto get this item ?";
 				GameConstants.KMenuShopBackScene = 1;			
-				GameConstants.KMenuShopSelectElement = num;
+				GameConstants.KMenuShopSelectElement = selectElement;
 			} else if (type == 2) {
-				((TextMesh)gameObject.transform.FindChild("Word").GetComponent(typeof(TextMesh))).text = "Would you like \nto get this dress ?";
+				((TextMesh)dialog.transform.FindChild("Word").GetComponent(typeof(TextMesh))).text = "Would you like \nto get this dress ?";
 				GameConstants.KMenuShopBackScene = 2;			
-				GameConstants.KMenuShopSelectElement = num;
+				GameConstants.KMenuShopSelectElement = selectElement;
 			}
 		}
 	}
@@ -270,10 +266,10 @@ public class DressRoom : MonoBehaviour
 	private void ExecuteMenu(int idx)
 	{
 		bool flag = false;
-		int idd = controls[idx].GetId();
+		int menuId = controls[idx].GetId();
 
 		if (isEquipmentFlag) {
-			int itemId = idd - GameConstants.KMenuEquipmentItem;
+			int itemId = menuId - GameConstants.KMenuEquipmentItem;
 			if (ItemNumArray[itemId] > 0) {
 				haveShowDialogFlag = false;
 				screenControl.active = true;
@@ -283,42 +279,42 @@ public class DressRoom : MonoBehaviour
 					PlayerPrefs.SetInt("haveShowPackageHelp",1);
 				}
 			} else {
-				int num = 0;
+				int selectElement = 0;
 				switch (itemId) {
 					case 0:
-						num = 2;
+						selectElement = 2;
 						break;
 					case 1:
-						num = 3;
+						selectElement = 3;
 						break;
 					case 2:
-						num = 7;
+						selectElement = 7;
 						break;
 					case 3:
-						num = 4;
+						selectElement = 4;
 						break;
 					case 4:
-						num = 5;
+						selectElement = 5;
 						break;
 					case 5:
-						num = 6;
+						selectElement = 6;
 						break;
 					default:
-						num = 1;
+						selectElement = 1;
 						break;
 				} 
-				ShowDialog(1,num);
+				ShowDialog(1,selectElement);
 			}
 		} else {
-			if ((idd >= GameConstants.KMenuDressItem) && (idd < GameConstants.KMenuDressItem + GameConstants.KDressCount))
+			if ((menuId >= GameConstants.KMenuDressItem) && (menuId < GameConstants.KMenuDressItem + GameConstants.KDressCount))
 			{
-				int i = idd - GameConstants.KMenuDressItem;
+				int i = menuId - GameConstants.KMenuDressItem;
 				if (!dressAvail[i]) {
 					ShowDialog(2,i + 1);
 					flag = true;
 				}
 			}
-			if (!flag && gameLogic.OnMenuCommand(idd))
+			if (!flag && gameLogic.OnMenuCommand(menuId))
 			{
 				haveShowDialogFlag = false;
 				screenControl.active = true;	

@@ -85,10 +85,10 @@ public class CircularMenuLayout : MonoBehaviour
 		if (!canTouch) return;
 
 		Vector2 pt = Input.mousePosition;
-		Vector2 hpt = new Vector2(pt.x, Screen.height - pt.y);
+		Vector2 guiPoint = new Vector2(pt.x, Screen.height - pt.y);
 		if (Input.GetMouseButtonDown(0))
 		{
-			if (bound.Contains(hpt))
+			if (bound.Contains(guiPoint))
 			{
 				pressed = true;
 
@@ -99,30 +99,30 @@ public class CircularMenuLayout : MonoBehaviour
 				dragBegin = false;
 				autoScroll = false;
 
-				if (gesture != null) gesture.ResetGesture(hpt);
+				if (gesture != null) gesture.ResetGesture(guiPoint);
 			}
 		}
 		else if (Input.GetMouseButton(0))
 		{
 			if (pressed)
 			{
-				float newSD = (touchBeginScrollDegree + Point2Degree(pt) - touchBeginDegree) % 360;
+				float newScrollDegree = (touchBeginScrollDegree + Point2Degree(pt) - touchBeginDegree) % 360;
 				if (!dragBegin)
 				{
-					if (Mathf.Abs(newSD - scrollDegree) >= 2)
+					if (Mathf.Abs(newScrollDegree - scrollDegree) >= 2)
 					{
 						dragBegin = true;
-						scrollDegree = newSD;
+						scrollDegree = newScrollDegree;
 						UpdateLayout();
 					}
 				} 
-				else if (newSD != scrollDegree)
+				else if (newScrollDegree != scrollDegree)
 				{
-					scrollDegree = newSD;
+					scrollDegree = newScrollDegree;
 					UpdateLayout();
 				}
 
-				if (gesture != null) gesture.RecordTouchPath(hpt);
+				if (gesture != null) gesture.RecordTouchPath(guiPoint);
 			}
 		}
 		else if (Input.GetMouseButtonUp(0))

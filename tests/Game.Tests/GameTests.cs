@@ -22,6 +22,19 @@ public class GameTests
 	static string Image(string path) { return GameObject.Find(path).renderer.material.mainTexture.name; }
 	static bool Drawn(string texture) { return GUI.Drawn.Any(d => d.texture.name == texture); }
 	static string Click(float x, float y) { return string.Format(CultureInfo.InvariantCulture, "click {0} {1}", x, y); }
+	// a press on a popup button let go off it
+	static string PressOff(string button)
+	{
+		Vector2 p = Host.ScreenPoint(GameObject.Find(Popup + button));
+		return string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {0} {2}", p.x, p.y, p.y - 150);
+	}
+	static int ShownScore() { return int.Parse(string.Concat(Enumerable.Range(1, 5).Select(i => Image(Popup + "Score Num " + i).Substring(12)))); }
+	// the clock's seconds, from its digits drawn in the last frame (minutes, separator, seconds)
+	static int ClockSeconds()
+	{
+		string[] digits = GUI.Drawn.Where(d => Mathf.Abs(d.rect.y - 110) < 1).Select(d => d.texture.name.Substring(6)).ToArray();
+		return int.Parse(digits[3] + digits[4]);
+	}
 	static string Item(int i) { return Click(29.5f + 148.2f * i, 125); }	// a dress (item) of the room
 	static string Slot(int i) { return Click(48 + 91.1f * i, 438); }	// a package slot
 	// the counts the item room shows, in its order
@@ -161,7 +174,16 @@ public class GameTests
 	[Fact]
 	public void RunJumpsGapsPicksCoinsAndLosesALife()
 	{
-		Host host = Run(3);
+		Host host = Run(3, "GoldMagnetNum", "1", "PackageNum0", "4");
+		float lastSpeed = 0, lastDistance = 0;
+		for (int f = 0; f < 10; f++)	// speeding up, the camera draws back all the way
+		{
+			host.Frames(1);
+			float speed = Platformer.movement.velocity.x, distance = Chicken.GetComponent<CameraTargetAttributes>().distanceModifier;
+			if (speed > lastSpeed) Assert.True(distance > lastDistance, "at speed " + speed);
+			lastSpeed = speed;
+			lastDistance = distance;
+		}
 		Drive(host, 15);
 		Assert.Equal(3, Logic.lifeLeft);
 		Assert.True(Logic.GetMatchScore() > 150, "score " + Logic.GetMatchScore());
@@ -199,6 +221,14 @@ public class GameTests
 		Assert.True(Drawn("digit 2"));
 		host.Run("wait 2");
 		Assert.Equal(CharacterStatus.AutoRun, Platformer.GetStatus());
+		Drive(host, 20, () => Engine.Objects.Any(o => o.activeInHierarchy && o.GetComponent<PickupCtrl>() != null));
+		host.Run(Slot(0), "key Escape");	// the magnet, paused: it still draws a coin within a unit of its point
+		PickupCtrl pickup = Engine.Objects.Select(o => o.GetComponent<PickupCtrl>()).First(p => p != null && p.gameObject.activeInHierarchy);
+		Vector3 near = Chicken.transform.position + new Vector3(1.8f, 2, 0);
+		pickup.transform.position = near;
+		host.Frames(1);
+		Assert.NotEqual(near, pickup.transform.position);
+		host.Run(Resume);
 		Assert.Empty(Engine.Errors);
 
 		// a device that writes numbers with a decimal comma runs with the same jump and speed
@@ -255,7 +285,7 @@ public class GameTests
 	public void LevelCompletePlayedThroughThenNextLevel()
 	{
 		Host host = Run(1);
-		Drive(host, 80, () => Logic.GetStatus() == Status.Complete);
+		Drive(host, 80, () => { Assert.InRange(ClockSeconds(), 0, 59); return Logic.GetStatus() == Status.Complete; });
 		Assert.Equal(Status.Complete, Logic.GetStatus());
 		Assert.Equal(3, Logic.lifeLeft);
 		int stars = GameLogic.starNum + PlayerPrefs.GetInt("TotalCoin");
@@ -266,10 +296,11 @@ public class GameTests
 		GameLevelInfo info = Level;
 		Assert.Equal(stars * 30, info.coinScore);
 		Assert.True(info.completeScore > 800 * 5 + 3 * 5000 + info.coinScore);	// and the time left, squared, times 5
-		string shown = string.Concat(Enumerable.Range(1, 5).Select(i => Image(Popup + "Score Num " + i).Substring(12)));
-		Assert.Equal(info.completeScore, int.Parse(shown));
+		Assert.Equal(info.completeScore, ShownScore());
 		Assert.Equal("star on", Image(Popup + "Star 3"));
 		Assert.True(GameObject.Find(Popup + "High Score").renderer.enabled);
+		host.Run(PressOff("Button 1"), "wait 1");	// a press after the count starts no count again
+		Assert.Equal(info.completeScore, ShownScore());
 		Assert.Equal(stars, PlayerPrefs.GetInt("TotalCoin"));
 		Assert.Contains("levelstatus=Easy|0|2|1|3|" + info.completeScore + "|0", Save());
 		Assert.Contains("levelstatus=Easy|1|1|0|0|0|0", Save());
@@ -293,10 +324,14 @@ public class GameTests
 		Fall(host);
 		Assert.Equal(1, Logic.lifeLeft);
 		host.Run("wait 3.2");
+		Logic.UpdateStarNum(10);	// a diamond, for a coin bonus
 		int stars = GameLogic.starNum;
 		NearEnd(host);
 		host.Run("wait 4.5");
 		GameLevelInfo info = Level;
+		host.Run(PressOff("Button 1"), "wait 1");	// a press in the count shows the total at once
+		Assert.True(info.coinScore > 0);
+		Assert.Equal(info.completeScore, ShownScore());
 		Assert.Equal(1, info.achieveStar);
 		Assert.Equal(stars * 30, info.coinScore);
 		Assert.True(info.completeScore > 800 * 5 + 1 * 5000 + info.coinScore);	// and the time left, squared, times 5

@@ -59,7 +59,7 @@ public class MenuTests
 		host.Run("tap " + Menu + "Continue", "wait 1");
 		Assert.Equal(GameConstants.KScreenHome, Application.loadedLevel);
 
-		host.Run("tap " + Menu + "Option", "wait 1");
+		host.Run("tap " + Menu + "Option", "tap " + Menu + "Shop", "wait 1");	// a second tap in the transition is not taken
 		Assert.Equal(GameConstants.KScreenOption, Application.loadedLevel);
 		host.Run("key Escape", "wait 1");
 		Assert.Equal(GameConstants.KScreenHome, Application.loadedLevel);

@@ -88,9 +88,11 @@ public class RuleTests
 		layer.Draw();
 		Near(1, GUI.Drawn.Last().color.a);
 
-		// Click: out to 1.15 and back (BackAndForth), done after 0.2 s
+		// Click: out to 1.15 and back (BackAndForth), done after 0.2 s, also after a longer move
 		layer = new TextureLayer(4, new Rect(100, 100, 40, 20), tex);
 		Time.deltaTime = 0.1f;
+		layer.Move(new Vector2(120, 110), new Vector2(120, 110), 1, EaseMotionEffect.Linear, Vector2.zero, WrapMode.Default);
+		for (int i = 0; i < 10; i++) layer.Animate();
 		layer.Click();
 		layer.Animate();
 		Near(46, layer.GetAnimRect().width);

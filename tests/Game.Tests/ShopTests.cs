@@ -101,6 +101,7 @@ public class ShopTests
 	{
 		Host host = Shop(2500, 0);
 		host.Run("tap /Animation Planes/Dress", "tap " + Dress + "List/Row 1");	// Red Cloud, 1000
+		Assert.Equal(1, Pref("DefaultNum"));	// the default dress is owned
 		Assert.False(Shown(Dress + "List/Row 1/Owned"));
 		host.Run("tap " + Dress + "Buy");
 		Assert.True(Shown(Dress + "List/Row 1/Owned"));
@@ -160,7 +161,9 @@ public class ShopTests
 		Assert.Equal(12000, Pref("TotalCoin"));
 		Assert.Equal(12000, Pref("HaveGotCoin"));
 		Assert.Equal("12000", Text(Gold + "Total Gold"));
-		host.Run("tap " + Gold + "List/Row 1/Buy", "tap " + Dialog + "Yes");	// remove ads
+		host.Run("tap " + Gold + "List/Row 1/Buy");	// remove ads
+		Assert.DoesNotContain("coins", Text(Dialog + "Word"));
+		host.Run("tap " + Dialog + "Yes");
 		Assert.Equal(1, Pref("AD"));
 		Assert.False(GameConstants.EnableAd());
 	}

@@ -166,6 +166,7 @@ public class MatchInfo : MonoBehaviour {
 	{
 		warningPopup.Reset();
 		warningPopup.SetVisible(true);
+		warningPopup.SetId(1);
 		warningPopup.Zoom(0.5f, 1, 0.6f, EaseMotionEffect.Elastic, 0, WrapMode.ClampForever);
 		
 		if(warningPopup.IsVisible()) {
@@ -177,11 +178,13 @@ public class MatchInfo : MonoBehaviour {
 			yield return new WaitForSeconds(0.2f);
 			warningPopup.SetVisible(false);
 		}		
+		warningPopup.SetId(-1);
 	}
 	
 	private void ClearWarningPopup ()
 	{
 		warningPopup.Reset();
+		warningPopup.SetId(-1);
 		warningPopup.SetVisible(false);		
 	}
 	
@@ -278,8 +281,8 @@ public class MatchInfo : MonoBehaviour {
 	}
 	
 	private void DrawTime(float time, Vector2 pos) {
-		var min = Mathf.FloorToInt(time/60);
-		var sec = Mathf.RoundToInt(time%60);
+		var min = Mathf.FloorToInt(Mathf.Round(time)/60);
+		var sec = Mathf.RoundToInt(time)%60;
 		DrawNumber((min<10?"0":"")+min.ToString(), pos, 0.4f, 0);
 		// separator
 		var separatorWidth = digit[10].width*scaleFactor*0.4f;

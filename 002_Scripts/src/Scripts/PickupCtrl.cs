@@ -20,7 +20,7 @@ public class PickupCtrl : MonoBehaviour {
 		if (gameLogic != null && PlatformerController.haveUseMagentFlag) {
 			float step =Time.deltaTime * 20;
 			Vector3 toPos =gameLogic.character.transform.position + new Vector3(1,2,0);
-			int distance =UnityBuiltins.parseInt(Vector3.Distance(toPos,transform.position));
+			float distance =Vector3.Distance(toPos,transform.position);
 			if(distance <=8 ){
 			  if( distance >=0.5f){
 					float dx =toPos.x -transform.position.x;

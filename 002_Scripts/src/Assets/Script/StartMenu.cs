@@ -258,6 +258,7 @@ public class StartMenu : MonoBehaviour {
 	}
 	
 	void GotoScene(int scene) {
+		if (nextScene >= 0) return;
         screenEffect.FlashOn("black", 0.3f);
 		nextScene = scene;
 		bgMusic.Stop();

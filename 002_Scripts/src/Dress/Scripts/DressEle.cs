@@ -232,7 +232,7 @@ public class DressEle : MonoBehaviour {
         TotalCoin = PlayerPrefs.GetInt("TotalCoin", 0);
         DefaultNum = PlayerPrefs.GetInt("DefaultNum", 0);
         if (DefaultNum == 0){
-            PlayerPrefs.GetInt("DefaultNum", 1);
+            PlayerPrefs.SetInt("DefaultNum", 1);
             DefaultNum = 1;
         }
         RedCloudNum = PlayerPrefs.GetInt("RedCloudNum", 0);

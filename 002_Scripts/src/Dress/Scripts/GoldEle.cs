@@ -249,7 +249,7 @@ public class GoldEle : MonoBehaviour {
                 numTemp++;
             else
                 numTemp--;
-            (dialog.GetComponent(typeof(Dialog)) as Dialog).text = "do you want to buy \n" + goldPrice[numTemp] + " coins  for \n$" + moneyPrice[numTemp]+"？";
+            (dialog.GetComponent(typeof(Dialog)) as Dialog).text = "do you want to buy \n" + goldPrice[numTemp] + " for \n$" + moneyPrice[numTemp]+"？";
             (dialog.GetComponent(typeof(Dialog)) as Dialog).scriptWithMethodToInvoke = this.gameObject;
             (dialog.GetComponent(typeof(Dialog)) as Dialog).methodYes = "Buy";
             (dialog.GetComponent(typeof(Dialog)) as Dialog).methodNo = "GoBack";

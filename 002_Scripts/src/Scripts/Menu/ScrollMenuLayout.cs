@@ -141,8 +141,9 @@ public class ScrollMenuLayout : MonoBehaviour{
 						if (gesture != null)
 							intense = gesture.GetFlyGestureIntense();
 						// a strong enough fly gesture moves the selection to the neighbouring item
-						if (Mathf.Abs(intense.x) >= 4000)
-							curItem = Mathf.Clamp(curItem+(intense.x <= 0 ? 1 : -1), 0, items.Length-1);
+						float fly = horizontal ? intense.x : intense.y;
+						if (Mathf.Abs(fly) >= 4000)
+							curItem = Mathf.Clamp(curItem+(fly <= 0 ? 1 : -1), 0, items.Length-1);
 						
 						targetScrollPos = -curItem * itemInterval;
 						autoScroll = true;

@@ -313,13 +313,13 @@ public class PopupComplete : MonoBehaviour
 	}
 
 	private void AbortScoreAnim() {
-		if (scoreAnim == 6)
+		if (scoreAnim == 9)
 			return;
 
 		GameLevelInfo levelInfo = gameLevelManager.GetCurGameLevel();
 		curScore = levelInfo.completeScore;
 		numberAnimTick = -1;
-		scoreAnim = 6;
+		scoreAnim = 9;
 		timer.Reset();
 		timer.AddTimer(TimerId.KMatchCompleteScoreAnim, 0.2f);
 		bonus.SetVisible(false);

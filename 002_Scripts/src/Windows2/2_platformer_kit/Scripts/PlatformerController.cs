@@ -962,7 +962,7 @@ public partial class PlatformerController : MonoBehaviour
 				else {
 					float t1 = !fullscreenChase ? 1.2f : 1.5f;
 					float t2 = !fullscreenChase ? 2.0f : 2.5f;
-					if (valSpeed <= 8)
+					if (valSpeed <= 5)
 						distanceModifier = Mathf.Lerp(1, t1, valSpeed / 5);
 					else
 						distanceModifier = Mathf.Lerp(t1, t2, (valSpeed - 5) / 10);

@@ -210,7 +210,9 @@ public class TextureLayer
 	}
 	public virtual float GetAnimProgress()
 	{
-		return this.animElapse / UnityEngine.Mathf.Max( moveDuration, UnityEngine.Mathf.Max( zoomDuration, fadeDuration ) );
+		return this.animElapse / UnityEngine.Mathf.Max( ( animType & TextureLayerAnimType.Move ) == TextureLayerAnimType.Move ? moveDuration : 0,
+			UnityEngine.Mathf.Max( ( animType & TextureLayerAnimType.Scale ) == TextureLayerAnimType.Scale ? zoomDuration : 0,
+				( animType & TextureLayerAnimType.Fade ) == TextureLayerAnimType.Fade ? fadeDuration : 0 ) );
 	}
 	public virtual void Animate()
 	{

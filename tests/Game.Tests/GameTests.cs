@@ -299,7 +299,7 @@ public class GameTests
 		Assert.Equal(info.completeScore, ShownScore());
 		Assert.Equal("star on", Image(Popup + "Star 3"));
 		Assert.True(GameObject.Find(Popup + "High Score").renderer.enabled);
-		host.Run(PressOff("Button 1"), "wait 1");	// a press after the count starts no count again
+		host.Run(PressOff("Button 1"), "wait 1");	// a press after the count leaves the total
 		Assert.Equal(info.completeScore, ShownScore());
 		Assert.Equal(stars, PlayerPrefs.GetInt("TotalCoin"));
 		Assert.Contains("levelstatus=Easy|0|2|1|3|" + info.completeScore + "|0", Save());
